@@ -1,0 +1,15 @@
+using System.Text.Json.Serialization;
+
+namespace BMS.Abstractions.Models
+{
+    /// <summary>
+    /// Written as names.
+    /// </summary>
+    [JsonConverter(typeof(JsonStringEnumConverter))]
+    public enum ModelType
+    {
+        Request,
+        Event,
+        Pack
+    }
+}

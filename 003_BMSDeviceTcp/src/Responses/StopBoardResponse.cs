@@ -1,0 +1,9 @@
+using BMS.Device.Tcp.Types;
+
+namespace BMS.Device.Tcp.Responses
+{
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+    public class StopBoardResponse: TcuResponse
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace BMS.Logic.Models
+{
+    /// <summary>
+    /// Empty response
+    /// </summary>
+    public class EmptyResponse : BatteryResponse
+    {
+
+    }
+}

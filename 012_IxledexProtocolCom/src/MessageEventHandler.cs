@@ -1,0 +1,7 @@
+namespace Ixledex.Protocol.Com
+{
+    /// <summary>
+    /// Raised for each incoming message.
+    /// </summary>
+    public delegate void MessageEventHandler(object sender, MessageEventArgs e);
+}
