@@ -8,7 +8,7 @@ namespace Ixledex.Abstractions
     /// </summary>
     public class NumberToHUNStringConverter
     {
-        private static string[] CONES = { "", "egy", "kettõ", "három", "négy", "öt", "hat", "hét", "nyolc", "kilenc" };
+        private static string[] CONES = { "", "egy", "kettő", "három", "négy", "öt", "hat", "hét", "nyolc", "kilenc" };
         private static string[] CTENS = { "", "tíz", "húsz", "harminc", "negyven", "ötven", "hatvan", "hetven", "nyolcvan", "kilencven" };
         private static string[] CUTAG = { "", "ezer", "millió" };
         private static string sep = "";
@@ -137,7 +137,7 @@ namespace Ixledex.Abstractions
                 }
                 else
                 {
-                    resultString = "Az érték túl nagy, így nem konvertálható! A konvertálás 9 számjegyig mûködik!";
+                    resultString = "Az érték túl nagy, így nem konvertálható! A konvertálás 9 számjegyig működik!";
                 }
             }
             else

@@ -27,7 +27,7 @@ namespace Ixledex.Xml
             }
         }
 
-        public static T FromXml<T>(string data)
+        public static T FromXml<T>(this string data)
         {
             return FromXml<T>(data, null);
         }

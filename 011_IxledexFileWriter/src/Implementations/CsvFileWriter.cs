@@ -48,6 +48,7 @@ namespace Ixledex.FileWriter.Implementations
                 // The header is written even when items is empty, so an empty list still yields a
                 // one-line file.
                 csv.WriteHeader<T>();
+                csv.NextRecord();
                 csv.WriteRecords(items);
             }
 
