@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Serialization;
-using Ixledex.Resource.Rest;
 using Ixledex.Systems;
 using Ixledex.TaxNumber;
 using Ixledex.Validation;

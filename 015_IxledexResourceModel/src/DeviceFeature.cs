@@ -21,6 +21,11 @@ namespace Ixledex.Resource.Model
         /// <summary>
         /// Távoli fizetésre alkalmas készülék
         /// </summary>
-        RemoteTerminal
+        RemoteTerminal,
+
+        /// <summary>
+        /// Battery management system
+        /// </summary>
+        BMS
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Ixledex.Abstractions;
-using Ixledex.Resource.Rest;
 using Ixledex.Systems;
 using Ixledex.Validation;
 using Ixledex.WebApi.Abstractions.Interfaces;

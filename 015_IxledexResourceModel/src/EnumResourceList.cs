@@ -6,7 +6,7 @@ using Ixledex.Validation;
 
 namespace Ixledex.Resource.Model
 {
-    public class EnumResourceList<T, TEnum> : List<T>, IEnumResourceList<T, TEnum> where T : IEnumObject<TEnum> where TEnum : struct, Enum
+    public class EnumResourceList<T, TEnum> : List<T>, IEnumResourceList<T, TEnum>, IValidateObject where T : IEnumObject<TEnum> where TEnum : struct, Enum
     {
         /// <summary>
         /// first enum object of the given type

@@ -75,7 +75,7 @@ namespace Ixledex.TaxNumber
         /// Returns the eight-digit core from either a dashed or a bare number. Null or empty
         /// returns an empty string instead of throwing.
         /// </summary>
-        public static string PrimeNumber(string taxNumber)
+        public static string PrimeNumber(this string taxNumber)
         {
             if (string.IsNullOrEmpty(taxNumber))
                 return string.Empty;
