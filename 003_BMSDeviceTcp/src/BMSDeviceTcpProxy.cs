@@ -4,7 +4,6 @@ using System.Threading;
 using Ixledex.Protocol.Com;
 using System;
 using Ixledex.Xml;
-using Ixledex.Protocol;
 using BMS.Device.Tcp.Responses;
 using BMS.Device.Tcp.Types;
 
