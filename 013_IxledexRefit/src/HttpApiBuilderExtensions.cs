@@ -33,7 +33,7 @@ namespace Ixledex.Refit
 
                     // Assigned after construction because the factory needs the finished settings
                     // to deserialize error content.
-                    refitSettings.ExceptionFactory = new IxledexRefitApiExceptionFactory(refitSettings).CreateAsync;
+                    refitSettings.ExceptionFactory = async response => await new IxledexRefitApiExceptionFactory(refitSettings).CreateAsync(response);
 
                     return refitSettings;
                 }));

@@ -11,7 +11,7 @@ namespace Refit.Implementation {
 [global::BMS.Backend.ClientRefitInternalGenerated.Preserve]
 [global::System.Reflection.Obfuscation(Exclude=true)]
 [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
-internal static class Generated
+internal static class GeneratedBMS_Backend_Client
 {
 /// <summary>
 /// Implements IBMSBackendApi. Every method packs its arguments into an object array and hands them,
