@@ -1,5 +1,4 @@
 using BMS.Backend.Client;
-using BMS.Backend.Client.Interfaces;
 using BMS.Logic.Interfaces;
 using BMS.Logic.Services;
 using Microsoft.Extensions.Configuration;

@@ -69,10 +69,13 @@ namespace BMS.Stubs.Backend
         public TimeSpan TokenLifetime { get; set; } = TimeSpan.FromHours(1);
 
         /// <summary>
-        /// Answers a battery frame sent through the remote routes; null means no battery is
-        /// attached.
+        /// The remote batteries by device id; Connect attaches a simulated one.
         /// </summary>
-        public Func<string, byte[], byte[]> Battery { get; set; }
+        public ConcurrentDictionary<string, Battery.Battery> Batteries { get; } = new();
+
+        public ConcurrentDictionary<string, bool> Connected { get; } = new();
+
+        private readonly ConcurrentDictionary<string, SessionInfo> sessions = new();
 
         public static WebApplication Create(string url, params string[] args)
         {
@@ -297,6 +300,37 @@ namespace BMS.Stubs.Backend
                 }
                 return Results.Json(dto);
             }).DisableAntiforgery();
+
+            app.MapPost("/api/Remote/Connect", (string deviceId) =>
+            {
+                Batteries.GetOrAdd(deviceId, _ => new Battery.Battery());
+                Connected[deviceId] = true;
+            });
+
+            app.MapGet("/api/Remote/IsConnected", (string deviceId) => Connected.TryGetValue(deviceId, out var connected) && connected);
+
+            app.MapPost("/api/Remote/Disconnect", (string deviceId) => Connected[deviceId] = false);
+
+            app.MapPost("/api/Remote/Send", async (HttpRequest request, string deviceId) =>
+            {
+                var frame = await request.ReadFromJsonAsync<byte[]>();
+                var session = new SessionInfo { Created = DateTimeOffset.UtcNow, SessionId = Guid.NewGuid().ToString() };
+                if (Connected.TryGetValue(deviceId, out var connected) && connected)
+                {
+                    session.State = SessionState.Finished;
+                    session.SuccessResponse = Convert.ToBase64String(Batteries[deviceId].Answer(frame));
+                }
+                else
+                {
+                    session.State = SessionState.Fail;
+                    session.Error = "The device is not connected: " + deviceId;
+                }
+                sessions[session.SessionId] = session;
+                return Results.Json(session);
+            });
+
+            app.MapGet("/api/Remote/Get", (string deviceId, string sessionId)
+                => sessions.TryGetValue(sessionId, out var session) ? Results.Json(session) : Results.Json(new SessionInfo { SessionId = sessionId, State = SessionState.Deleted }));
         }
 
         public class ChangePassword

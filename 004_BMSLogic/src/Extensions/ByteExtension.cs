@@ -28,7 +28,7 @@ namespace BMS.Logic.Extensions
             return b.ToString("X2");
         }
 
-        public static string ByteArrayToString(byte[] ba)
+        public static string ByteArrayToString(this byte[] ba)
         {
             // Turns bytes into continuous uppercase hex, for example { 0x1A, 0x2B } becomes
             // "1A2B".

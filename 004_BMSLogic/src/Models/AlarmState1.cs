@@ -48,12 +48,12 @@ namespace BMS.Logic.Models
 
             // Bits 7 and 6 are ignored, so a mask of 0xC0 reports every alarm as Normal, while
             // 0x21 flags DischargeOvercurrent and BatteryOverVoltage.
-            DischargeOvercurrent = mask.GetBit(5) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            ChargeOvercurrent = mask.GetBit(4) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            TotalUnderVoltage = mask.GetBit(3) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            TotalOverVoltage = mask.GetBit(2) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            BatteryUndervoltage = mask.GetBit(1) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            BatteryOverVoltage = mask.GetBit(0) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
+            DischargeOvercurrent = mask.GetBit(5) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            ChargeOvercurrent = mask.GetBit(4) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            TotalUnderVoltage = mask.GetBit(3) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            TotalOverVoltage = mask.GetBit(2) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            BatteryUndervoltage = mask.GetBit(1) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            BatteryOverVoltage = mask.GetBit(0) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
 
 
         }

@@ -58,16 +58,16 @@ namespace BMS.Logic.Models
 
             // A set bit means Alarming and a clear bit means Normal; for example 0xFF sets every
             // alarm and 0x80 sets LowPower only.
-            LowPower = mask.GetBit(7) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            MosHighTemperature = mask.GetBit(6) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            AmbientLowTemperature = mask.GetBit(5) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            AmbientHighTemperature = mask.GetBit(4) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
+            LowPower = mask.GetBit(7) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            MosHighTemperature = mask.GetBit(6) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            AmbientLowTemperature = mask.GetBit(5) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            AmbientHighTemperature = mask.GetBit(4) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
             // Bits 3 to 0 follow the same discharge or charge and low or high order as
             // ProtectionStatus2, so the two can be compared bit by bit.
-            BatteryDischargeLowTemperature = mask.GetBit(3) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            BatteryChargingLowTemperature = mask.GetBit(2) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            BatteryDischargeHighTemperature = mask.GetBit(1) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
-            BatteryChargingHighTemperature = mask.GetBit(0) ? BatteryAlarmState.Alarming : BatteryAlarmState.Normal;
+            BatteryDischargeLowTemperature = mask.GetBit(3) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            BatteryChargingLowTemperature = mask.GetBit(2) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            BatteryDischargeHighTemperature = mask.GetBit(1) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
+            BatteryChargingHighTemperature = mask.GetBit(0) ? BatteryAlarmState.ALARM : BatteryAlarmState.NORMAL;
 
 
         }

@@ -22,7 +22,7 @@ namespace BMS.Logic.Models
         public override void Read(Queue<byte> queue)
         {
             // Zero gives ENABLE and any other value gives DISABLE.
-            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISABLE);
+            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISENABLE);
             AmbientLowAlarm = BatteryReader.ReadTemperature(queue);
             EnvironmentalLowProtection = BatteryReader.ReadTemperature(queue);
             EnvironmentalLowRecovery = BatteryReader.ReadTemperature(queue);

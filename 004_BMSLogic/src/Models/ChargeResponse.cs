@@ -20,7 +20,7 @@ namespace BMS.Logic.Models
         public override void Read(Queue<byte> queue)
         {
             // A zero byte maps to ENABLE and any other value maps to DISABLE.
-            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISABLE);
+            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISENABLE);
             Alarm = BatteryReader.ReadTotalVoltage(queue);
             Protection = BatteryReader.ReadTotalVoltage(queue);
             Recovery = BatteryReader.ReadTotalVoltage(queue);

@@ -18,7 +18,7 @@ namespace BMS.Logic.Models
         public override void Read(Queue<byte> queue)
         {
             // A zero byte means ENABLE and any other value means DISABLE.
-            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISABLE);
+            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISENABLE);
             Alarm = BatteryReader.ReadAmper(queue);
             Protection = BatteryReader.ReadAmper(queue);
             // Delay is the byte times 100, so 3 becomes 300, with a maximum of 25500.

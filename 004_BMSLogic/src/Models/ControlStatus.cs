@@ -52,15 +52,15 @@ namespace BMS.Logic.Models
             var mask = BatteryReader.ReadByte(queue);
 
             // Bit 6 is not read, so its value never affects any property.
-            TestMode = mask.GetBit(7) ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable;
-            LedAlarmFunction = mask.GetBit(5) ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable;
-            ChargingCurrentLimitingFunction = mask.GetBit(4) ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable;
-            // Bit 3 selects a gear rather than an enable flag: set means Second, clear means
-            // First.
-            CurrentLimitingGear = mask.GetBit(3) ? BatteryGear.Second : BatteryGear.First;
-            Dfet = mask.GetBit(2) ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable;
-            Cfet = mask.GetBit(1) ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable;
-            BuzzerAlarmFunction = mask.GetBit(0) ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable;
+            TestMode = mask.GetBit(7) ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE;
+            LedAlarmFunction = mask.GetBit(5) ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE;
+            ChargingCurrentLimitingFunction = mask.GetBit(4) ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE;
+            // Bit 3 selects a gear rather than an enable flag: set means LOW_GEAR, clear means
+            // HIGHT_GEAR.
+            CurrentLimitingGear = mask.GetBit(3) ? BatteryGear.LOW_GEAR : BatteryGear.HIGHT_GEAR;
+            Dfet = mask.GetBit(2) ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE;
+            Cfet = mask.GetBit(1) ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE;
+            BuzzerAlarmFunction = mask.GetBit(0) ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE;
 
 
         }

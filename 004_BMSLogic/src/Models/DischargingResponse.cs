@@ -19,7 +19,7 @@ namespace BMS.Logic.Models
         public override void Read(Queue<byte> queue)
         {
             // Zero maps to ENABLE and any nonzero value maps to DISABLE.
-            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISABLE);
+            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISENABLE);
             Alarm = BatteryReader.ReadAmperPossibleMinus(queue);
             Protection = BatteryReader.ReadAmperPossibleMinus(queue);
             // Delay is the byte times 100, so 2 becomes 200.

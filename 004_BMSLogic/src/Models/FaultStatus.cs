@@ -53,13 +53,13 @@ namespace BMS.Logic.Models
 
             // A set bit means Fault and a clear bit means Normal. Bit 3 is not read, so a mask of
             // 0x08 reports every item as Normal.
-            HeatingFilm = mask.GetBit(7) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            CCB = mask.GetBit(6) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            Sampling = mask.GetBit(5) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            BatteryCells = mask.GetBit(4) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            TemperatureSensor = mask.GetBit(2) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            DischargeMOS = mask.GetBit(1) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            ChargeMOS = mask.GetBit(0) ? BatteryFailure.Fault : BatteryFailure.Normal;
+            HeatingFilm = mask.GetBit(7) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            CCB = mask.GetBit(6) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            Sampling = mask.GetBit(5) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            BatteryCells = mask.GetBit(4) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            TemperatureSensor = mask.GetBit(2) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            DischargeMOS = mask.GetBit(1) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            ChargeMOS = mask.GetBit(0) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
 
 
         }

@@ -49,12 +49,12 @@ namespace BMS.Logic.Models
 
             // Bits 7 and 3 are ignored. Note that here bit 1 is ChargeMOS and bit 0 is
             // DischargeMOS, the reverse of FaultStatus.
-            FlowLimiting = mask.GetBit(6) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            Sampling = mask.GetBit(5) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            BatteryCells = mask.GetBit(4) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            Ntc = mask.GetBit(2) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            ChargeMOS = mask.GetBit(1) ? BatteryFailure.Fault : BatteryFailure.Normal;
-            DischargeMOS = mask.GetBit(0) ? BatteryFailure.Fault : BatteryFailure.Normal;
+            FlowLimiting = mask.GetBit(6) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            Sampling = mask.GetBit(5) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            BatteryCells = mask.GetBit(4) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            Ntc = mask.GetBit(2) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            ChargeMOS = mask.GetBit(1) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
+            DischargeMOS = mask.GetBit(0) ? BatteryFailure.FAILURE : BatteryFailure.NORMAL;
 
 
         }

@@ -58,16 +58,16 @@ namespace BMS.Logic.Models
 
             // Each bit maps to its own enum pair, so the meaning of "set" differs per flag:
             // Effective for AcIn, Reverse for the charger, Using for pack power.
-            HeatingFilm = mask.GetBit(7) ? BatteryOnOff.On : BatteryOnOff.Off;
-            Shutdown = mask.GetBit(6) ? BatteryOnOff.On : BatteryOnOff.Off;
+            HeatingFilm = mask.GetBit(7) ? BatteryOnOff.ON : BatteryOnOff.OFF;
+            Shutdown = mask.GetBit(6) ? BatteryOnOff.ON : BatteryOnOff.OFF;
             // A set bit 5 gives Effective and a clear one gives Normal; for example a mask of 0x20
             // yields AcIn Effective and every other flag in its cleared state.
-            AcIn = mask.GetBit(5) ? BatteryEffectiveNormal.Effective : BatteryEffectiveNormal.Normal;
-            ReverseConnectionOfCharger = mask.GetBit(4) ? BatteryReverseNormal.Reverse : BatteryReverseNormal.Normal;
-            UsePackPowerIndication = mask.GetBit(3) ? BatteryPackReserve.Using : BatteryPackReserve.NotUsing;
-            Dfet = mask.GetBit(2) ? BatteryOnOff.On : BatteryOnOff.Off;
-            Cfet = mask.GetBit(1) ? BatteryOnOff.On : BatteryOnOff.Off;
-            CurrentLimiting = mask.GetBit(0) ? BatteryOnOff.On : BatteryOnOff.Off;
+            AcIn = mask.GetBit(5) ? BatteryEffectiveNormal.EFFECTIVE : BatteryEffectiveNormal.NORMAL;
+            ReverseConnectionOfCharger = mask.GetBit(4) ? BatteryReverseNormal.REVERSE_CONNECTION : BatteryReverseNormal.NORMAL;
+            UsePackPowerIndication = mask.GetBit(3) ? BatteryPackReserve.PACK : BatteryPackReserve.RESERVE;
+            Dfet = mask.GetBit(2) ? BatteryOnOff.ON : BatteryOnOff.OFF;
+            Cfet = mask.GetBit(1) ? BatteryOnOff.ON : BatteryOnOff.OFF;
+            CurrentLimiting = mask.GetBit(0) ? BatteryOnOff.ON : BatteryOnOff.OFF;
 
 
         }

@@ -17,7 +17,7 @@ namespace BMS.Logic.Models
         public override void Read(Queue<byte> queue)
         {
             // Zero gives ENABLE and a nonzero value gives DISABLE.
-            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISABLE);
+            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISENABLE);
             Alarm = BatteryReader.ReadTemperature(queue);
             Protection = BatteryReader.ReadTemperature(queue);
             Recovery = BatteryReader.ReadTemperature(queue);

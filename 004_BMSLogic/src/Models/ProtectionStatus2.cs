@@ -59,16 +59,16 @@ namespace BMS.Logic.Models
 
             // Bit 7 is the most significant bit; a set bit maps to On and a clear bit to Off. For
             // example a mask of 0x81 turns on Fully and BatteryChargingHighTemperature only.
-            Fully = mask.GetBit(7) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
-            EnvironmentalLowTemperature = mask.GetBit(6) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
-            EnvironmentalHighTemperature = mask.GetBit(5) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
-            MosHighTemperature = mask.GetBit(4) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
+            Fully = mask.GetBit(7) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            EnvironmentalLowTemperature = mask.GetBit(6) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            EnvironmentalHighTemperature = mask.GetBit(5) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            MosHighTemperature = mask.GetBit(4) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
             // Bits 3 to 0 pair each low or high temperature with discharging or charging in this
             // fixed order; swapping two lines would silently misreport which protection tripped.
-            BatteryDischargeLowTemperature = mask.GetBit(3) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
-            BatteryChargingLowTemperature = mask.GetBit(2) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
-            BatteryDischargeHighTemperature = mask.GetBit(1) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
-            BatteryChargingHighTemperature = mask.GetBit(0) ? BatteryProtectionStatus.On : BatteryProtectionStatus.Off;
+            BatteryDischargeLowTemperature = mask.GetBit(3) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            BatteryChargingLowTemperature = mask.GetBit(2) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            BatteryDischargeHighTemperature = mask.GetBit(1) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            BatteryChargingHighTemperature = mask.GetBit(0) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
 
 
         }

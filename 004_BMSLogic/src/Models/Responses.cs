@@ -185,18 +185,21 @@ namespace BMS.Logic.Models
         public override void Read(Queue<byte> queue)
         { 
          	var status1 = BatteryReader.ReadByte(queue);
-            this.ChargeHighVoltage = status1.GetBit(7) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive;
-            this.ShortCircuit = status1.GetBit(6) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive;
-            this.DischargeOvercurrent = status1.GetBit(5) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive;
-            this.ChargingOvercurrent = status1.GetBit(4) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive;
-            this.TotalUndervoltage = status1.GetBit(3) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive;
-            this.TotalPressureOverVoltage = status1.GetBit(2) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive;
-            this.BatteryUndervoltage = status1.GetBit(1) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive;
-            this.BatteryOverVoltage = status1.GetBit(0) ? BatteryProtectionStatus.Active : BatteryProtectionStatus.NotActive; 
+            this.ChargeHighVoltage = status1.GetBit(7) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            this.ShortCircuit = status1.GetBit(6) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            this.DischargeOvercurrent = status1.GetBit(5) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            this.ChargingOvercurrent = status1.GetBit(4) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            this.TotalUndervoltage = status1.GetBit(3) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            this.TotalPressureOverVoltage = status1.GetBit(2) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            // Bits 1 and 0 are the per-cell voltage limits, while bits 3 and 2 cover the pack
+            // total.
+            this.BatteryUndervoltage = status1.GetBit(1) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL;
+            this.BatteryOverVoltage = status1.GetBit(0) ? BatteryProtectionStatus.PROTECTION : BatteryProtectionStatus.NORMAL; 
         }
 
         public override string ToString()
         {
+            // Every line ends with a break so the pack report can append this block directly.
             var builder = new StringBuilder();
             builder.AppendLine($"{nameof(this.ChargeHighVoltage)}: {this.ChargeHighVoltage}"); 
             builder.AppendLine($"{nameof(this.ShortCircuit)}: {this.ShortCircuit}"); 

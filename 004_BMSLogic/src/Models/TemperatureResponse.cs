@@ -21,7 +21,7 @@ namespace BMS.Logic.Models
         public override void Read(Queue<byte> queue)
         {
             // A zero byte gives ENABLE and anything else gives DISABLE.
-            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISABLE);
+            Control = (BatteryEnableDisable)(BatteryReader.ReadByte(queue) == 0x00 ? (short)BatteryEnableDisable.ENABLE : (short)BatteryEnableDisable.DISENABLE);
             ChargingAlarm = BatteryReader.ReadTemperature(queue);
             ChargingProtection = BatteryReader.ReadTemperature(queue);
             ChargingRecovery = BatteryReader.ReadTemperature(queue);

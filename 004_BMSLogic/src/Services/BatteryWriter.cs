@@ -35,7 +35,8 @@ namespace BMS.Logic.Services
 
         public static List<byte> AddControl(this List<byte> list, BatteryEnableDisable control)
         {
-            return list.AddByte((byte)control);
+            // Written as the readers decode it: 0 is ENABLE, like AddBool.
+            return list.AddByte(control == BatteryEnableDisable.ENABLE ? (byte)0 : (byte)1);
         }
 
         public static List<byte> AddBool(this List<byte> list, bool value)

@@ -132,9 +132,9 @@ namespace BMS.Logic.Services
                     {
                         await Task.Delay(TimeSpan.FromSeconds(1), token);
                         var sessionInfo = await this.remoteService.GetAsync(this.DeviceId, this.sessionId);
-                        // Waiting and Read are in-progress states; any other state ends the
+                        // NotStarted and InProgress are in-progress states; any other state ends the
                         // polling.
-                        if (sessionInfo.State != SessionState.Waiting && sessionInfo.State != SessionState.Read)
+                        if (sessionInfo.State != SessionState.NotStarted && sessionInfo.State != SessionState.InProgress)
                         {
                             mre.Set();
                             return sessionInfo;
@@ -153,7 +153,7 @@ namespace BMS.Logic.Services
                 }
 
                 var result = readingTask.Result;
-                if (result.State == SessionState.Error)
+                if (result.State == SessionState.Fail)
                 {
                     throw new Exception(result.Error);
                 }
@@ -163,7 +163,7 @@ namespace BMS.Logic.Services
                     throw new Exception($"session deleted: {this.sessionId}");
                 }
 
-                if (result.State == SessionState.Success)
+                if (result.State == SessionState.Finished)
                 {
                     // A successful response is Base64 text that holds UTF-8 bytes.
                     var body = Convert.FromBase64String(result.SuccessResponse);

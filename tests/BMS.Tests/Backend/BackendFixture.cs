@@ -57,7 +57,7 @@ namespace BMS.Tests.Backend
     /// <summary>
     /// Gets tokens from the stand-in's token endpoint, as the program's sign-in does.
     /// </summary>
-    public class PasswordTokenResolver : ITokenResolver
+    public class PasswordTokenResolver : BMS.Logic.IBmsTokenResolver
     {
         private readonly string tokenUrl;
         private string refreshToken;
