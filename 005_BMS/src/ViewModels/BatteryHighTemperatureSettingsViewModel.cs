@@ -154,7 +154,7 @@ namespace BMS.ViewModels
         {
             // Temperatures are written first, then sleep, then balancing, as three separate calls;
             // a failure partway leaves the earlier calls already applied.
-            batteryService.SetBatteryHighTemperature(address, IsChecked ? Logic.Models.BatteryEnableDisable.Pass : Logic.Models.BatteryEnableDisable.Fail,
+            batteryService.SetBatteryHighTemperature(address, IsChecked ? Logic.Models.BatteryEnableDisable.ENABLE : Logic.Models.BatteryEnableDisable.DISENABLE,
                 new Logic.Models.Temperature(SelectedChargingAlarm.Value), new Logic.Models.Temperature(SelectedChargingProtect.Value), new Logic.Models.Temperature(SelectedChargingRelease.Value),
                 new Logic.Models.Temperature(SelectedDischargingAlarm.Value), new Logic.Models.Temperature(SelectedDischargingProtect.Value), new Logic.Models.Temperature(SelectedDischargingRelease.Value));
             // Convert.ToUInt16 rounds the scaled value and throws above 65535; the 4.0 V maximum

@@ -122,7 +122,7 @@ namespace BMS.ViewModels
 
         public override void Write(IBatteryService batteryService, byte address)
         {
-            batteryService.SetBatteryLowTemperature(address, IsChecked ? Logic.Models.BatteryEnableDisable.Pass : Logic.Models.BatteryEnableDisable.Fail,
+            batteryService.SetBatteryLowTemperature(address, IsChecked ? Logic.Models.BatteryEnableDisable.ENABLE : Logic.Models.BatteryEnableDisable.DISENABLE,
                 new Logic.Models.Temperature(SelectedChargingAlarm.Value), new Logic.Models.Temperature(SelectedChargingProtect.Value), new Logic.Models.Temperature(SelectedChargingRelease.Value),
                 new Logic.Models.Temperature(SelectedDischargingAlarm.Value), new Logic.Models.Temperature(SelectedDischargingProtect.Value), new Logic.Models.Temperature(SelectedDischargingRelease.Value));
             // The voltage is scaled back to millivolts, so 56.00 becomes 56000, while the current

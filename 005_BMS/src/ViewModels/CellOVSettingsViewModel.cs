@@ -64,7 +64,7 @@ namespace BMS.ViewModels
         {
             // Values are sent through TotalVoltage in the same volt units the lists use; every
             // .Value throws if a selection is still null.
-            batteryService.SetMonomerOvercharge(address, IsChecked ? Logic.Models.BatteryEnableDisable.Pass : Logic.Models.BatteryEnableDisable.Fail,
+            batteryService.SetMonomerOvercharge(address, IsChecked ? Logic.Models.BatteryEnableDisable.ENABLE : Logic.Models.BatteryEnableDisable.DISENABLE,
                 new Logic.Models.TotalVoltage(SelectedAlarm.Value), new Logic.Models.TotalVoltage(SelectedProtect.Value),
                 new Logic.Models.TotalVoltage(SelectedRelease.Value), SelectedDelay.Value);
         }

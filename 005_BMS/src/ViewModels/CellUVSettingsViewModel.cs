@@ -64,7 +64,7 @@ namespace BMS.ViewModels
         {
             // Every .Value requires the selection to be set first, through Read or Default, or the
             // call throws.
-            batteryService.SetMonomerOverdischarge(address, IsChecked ? Logic.Models.BatteryEnableDisable.Pass : Logic.Models.BatteryEnableDisable.Fail,
+            batteryService.SetMonomerOverdischarge(address, IsChecked ? Logic.Models.BatteryEnableDisable.ENABLE : Logic.Models.BatteryEnableDisable.DISENABLE,
                 new Logic.Models.TotalVoltage(SelectedAlarm.Value), new Logic.Models.TotalVoltage(SelectedProtect.Value),
                 new Logic.Models.TotalVoltage(SelectedRelease.Value), SelectedDelay.Value);
         }

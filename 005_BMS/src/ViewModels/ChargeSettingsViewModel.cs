@@ -21,7 +21,7 @@ namespace BMS.ViewModels
         protected void SetDatas(DataTypes.ChargeResponse response)
         {
             // Only Pass turns the enable checkbox on.
-            IsChecked = response.Control == DataTypes.BatteryEnableDisable.Pass;
+            IsChecked = response.Control == DataTypes.BatteryEnableDisable.ENABLE;
             SelectedAlarm = response.Alarm.Value;
             SelectedProtect = response.Protection.Value;
             SelectedRelease = response.Recovery.Value;

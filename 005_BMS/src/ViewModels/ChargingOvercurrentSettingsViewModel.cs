@@ -24,7 +24,7 @@ namespace BMS.ViewModels
         public override void Read(IBatteryService batteryService, byte address)
         {
             var value = batteryService.GetChargingOvercurrent(address);
-            IsChecked = value.Control == BatteryEnableDisable.Enable;
+            IsChecked = value.Control == BatteryEnableDisable.ENABLE;
             // The battery value is scaled by 100 for display, so 0.55 becomes 55.
             SelectedAlarm = value.Alarm.Value * 100;
             SelectedProtect = value.Protection.Value * 100;
@@ -36,7 +36,7 @@ namespace BMS.ViewModels
         {
             // Requires every selection to be set; a null selection throws. Scaling back, 55 sends
             // 0.55.
-            batteryService.SetChargingOvercurrent(address, IsChecked ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable, new Amper(SelectedAlarm!.Value / 100), new Amper(SelectedProtect!.Value / 100), SelectedDelay!.Value);
+            batteryService.SetChargingOvercurrent(address, IsChecked ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE, new Amper(SelectedAlarm!.Value / 100), new Amper(SelectedProtect!.Value / 100), SelectedDelay!.Value);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Reflection;
 using BMS.MVVM;
+using BMS.MVVM.Extensions;
 
 namespace BMS.ViewModels
 {
@@ -18,7 +19,17 @@ namespace BMS.ViewModels
             OtherProperty = otherProperty ?? throw new ArgumentNullException("otherProperty");
             Equality = equality;
         }
+        public CompareAttribute(string otherProperty, CompareRelation relation)
+            : this(otherProperty, relation == CompareRelation.LessThanOrEqualTo ? -1 : 1)
+        {
+            OrEqual = true;
+        }
+
         public string OtherProperty { get; private set; }
+        /// <summary>
+        /// Also accepts equal values, as the CompareRelation form asks.
+        /// </summary>
+        public bool OrEqual { get; private set; }
         public int Equality { get; private set; }
         /// <summary>
         /// The display names are cached on the attribute instance after the first failure and
@@ -35,9 +46,9 @@ namespace BMS.ViewModels
 
         string GetOperationName()
         {
-            if (Equality < 0) return ResourceHelper.GetResourceSafe("less than");
+            if (Equality < 0) return ResourceHelper.GetResourceSafe(OrEqual ? "less than or equal to" : "less than");
             else if (Equality == 0) return ResourceHelper.GetResourceSafe("equal to");
-            else return ResourceHelper.GetResourceSafe("greater than");
+            else return ResourceHelper.GetResourceSafe(OrEqual ? "greater than or equal to" : "greater than");
         }
 
         public override bool RequiresValidationContext
@@ -62,8 +73,8 @@ namespace BMS.ViewModels
             bool valid;
 
             // Invalid when the sign of the comparison differs from the sign of Equality; for
-            // example Equality 1 with comparation 0 fails.
-            valid = !((comparation < 0 && Equality >= 0) || (comparation == 0 && Equality != 0) || (comparation > 0 && Equality <= 0));
+            // example Equality 1 with comparation 0 fails, unless OrEqual allows it.
+            valid = !((comparation < 0 && Equality >= 0) || (comparation == 0 && Equality != 0 && !OrEqual) || (comparation > 0 && Equality <= 0));
 
             if (!valid)
             {

@@ -14,7 +14,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Ixledex.ElasticSearch.Abstractions;
 using Ixledex.ElasticSearch.Implementations;
 
 namespace BMS.ViewModels
@@ -248,7 +247,7 @@ namespace BMS.ViewModels
 
                     // Only a device in the Unsigned state can be registered; any other state stops
                     // before a key pair is generated or the server is contacted.
-                    if ((await proxy.PingAsync()).DeviceState != DeviceState.Unsigned)
+                    if ((await proxy.PingAsync()).DeviceState != DeviceState.NONE)
                     {
                         throw new Exception(GetResourceSafe("The device is already registered"));
                     }

@@ -80,7 +80,7 @@ namespace BMS.ViewModels
         {
             var value1 = batteryService.GetDischargingOvercurrent(address);
 
-            IsChecked = value1.Control == BatteryEnableDisable.Enable;
+            IsChecked = value1.Control == BatteryEnableDisable.ENABLE;
             // Discharge currents may come back negative; Abs keeps the displayed values positive,
             // so -0.55 shows as 55.
             SelectedAlarm = Math.Abs(value1.Alarm.Value) * 100;
@@ -102,7 +102,7 @@ namespace BMS.ViewModels
         {
             // Writes go out in three steps and stop at the first call that throws, so a failure
             // can leave earlier stages applied. Any null selection throws before its call.
-            batteryService.SetDischargingOvercurrent(address, IsChecked ? BatteryEnableDisable.Enable : BatteryEnableDisable.Disable, new Amper(SelectedAlarm!.Value / 100), new Amper(SelectedProtect!.Value / 100), SelectedDelay!.Value);
+            batteryService.SetDischargingOvercurrent(address, IsChecked ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE, new Amper(SelectedAlarm!.Value / 100), new Amper(SelectedProtect!.Value / 100), SelectedDelay!.Value);
             // Written as a positive value; the read side's Abs makes it round-trip whatever sign
             // the battery reports.
             batteryService.SetDischargeOvercurrent(address, new Amper(SelectedDischargeProtection!.Value / 100), SelectedDischargeDelay!.Value);

@@ -143,7 +143,7 @@ namespace BMS.ViewModels
 		public override void Read(IBatteryService batteryService, byte address)
 		{
 			var r = batteryService.GetAmbientTemperature(address);
-			IsChecked = r.Control == BatteryEnableDisable.Enabled;
+			IsChecked = r.Control == BatteryEnableDisable.ENABLE;
 			// The reply names mix Ambient and Environmental, but the pairing to high and low
 			// fields follows the order shown here.
 			SelectedHighAlarm = r.AmbientHighAlarm.Value;
@@ -158,6 +158,6 @@ namespace BMS.ViewModels
 		/// Arguments go low set first, then high, which is the reverse of the field order
 		/// elsewhere; swapping them sends cold limits as hot ones. Null fields throw at .Value.
 		/// </summary>
-		public override void Write(IBatteryService batteryService, byte address) => batteryService.SetAmbientTemperature(address, IsChecked ? BatteryEnableDisable.Enabled : BatteryEnableDisable.Disabled, new Temperature(SelectedLowAlarm.Value), new Temperature(SelectedLowProtect.Value), new Temperature(SelectedLowRelease.Value), new Temperature(SelectedHighAlarm.Value), new Temperature(SelectedHighProtect.Value), new Temperature(SelectedHighRelease.Value));
+		public override void Write(IBatteryService batteryService, byte address) => batteryService.SetAmbientTemperature(address, IsChecked ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE, new Temperature(SelectedLowAlarm.Value), new Temperature(SelectedLowProtect.Value), new Temperature(SelectedLowRelease.Value), new Temperature(SelectedHighAlarm.Value), new Temperature(SelectedHighProtect.Value), new Temperature(SelectedHighRelease.Value));
 	}
 }

@@ -11,7 +11,7 @@ namespace BMS.ViewModels
     /// <summary>
     /// Login dialog. It also works as the role gate used before protected operations.
     /// </summary>
-    internal class LoginViewModel : LocalizedViewModel, ILoginViewModel
+    internal class LoginViewModel : LocalizedViewModel, ILoginViewModel, IDataErrorInfo
     {
         private readonly ILogger logger;
         private readonly IMainViewModel mainViewModel;

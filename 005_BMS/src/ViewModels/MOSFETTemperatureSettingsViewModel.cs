@@ -24,7 +24,7 @@ namespace BMS.ViewModels
 		public override void Read(IBatteryService batteryService, byte address)
 		{
 			var r = batteryService.GetMOSFETHighTemperature(address);
-			IsChecked = r.Control == BatteryEnableDisable.Enabled;
+			IsChecked = r.Control == BatteryEnableDisable.ENABLE;
 			SelectedAlarm = r.Alarm.Value;
 			SelectedProtect = r.Protection.Value;
 			SelectedRelease = r.Recovery.Value;
@@ -33,6 +33,6 @@ namespace BMS.ViewModels
 		/// <summary>
 		/// Nulls in any Selected field throw at .Value, so validation must precede Write.
 		/// </summary>
-		public override void Write(IBatteryService batteryService, byte address) => batteryService.SetMOSFETHighTemperature(address, IsChecked ? BatteryEnableDisable.Enabled : BatteryEnableDisable.Disabled, new Temperature(SelectedAlarm.Value), new Temperature(SelectedProtect.Value), new Temperature(SelectedRelease.Value));
+		public override void Write(IBatteryService batteryService, byte address) => batteryService.SetMOSFETHighTemperature(address, IsChecked ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE, new Temperature(SelectedAlarm.Value), new Temperature(SelectedProtect.Value), new Temperature(SelectedRelease.Value));
 	}
 }

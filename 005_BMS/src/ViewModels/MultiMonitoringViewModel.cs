@@ -5,6 +5,7 @@ using BMS.MVVM.ViewModels;
 using Microsoft.Extensions.Logging;
 
 using System;
+using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -17,7 +18,6 @@ using System.Threading.Tasks;
 using BMS.MVVM.Interfaces;
 
 using Ixledex.FileWriter;
-using Ixledex.XlsX.PackInformation;
 
 
 namespace BMS.ViewModels
@@ -307,9 +307,17 @@ namespace BMS.ViewModels
             return false;
         }
 
-        protected bool SetProperty<T>(ref T storage, T value, string propertyName)
+        protected bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
         {
             return SetProperty(ref storage, value, propertyName, (Action?)null);
+        }
+
+        /// <summary>
+        /// raisePropertiesChanged runs when the value changed, before PropertyChanged is raised.
+        /// </summary>
+        protected bool SetProperty<T>(ref T storage, T value, Action? raisePropertiesChanged, [CallerMemberName] string propertyName = null)
+        {
+            return SetProperty(ref storage, value, propertyName, raisePropertiesChanged);
         }
 
         /// <summary>

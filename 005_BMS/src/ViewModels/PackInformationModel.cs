@@ -300,87 +300,87 @@ namespace BMS.ViewModels
             DischargingOn = data.IndicationStatus.Dfet == Logic.Models.BatteryOnOff.ON;
             CHGLimitOn = data.IndicationStatus.CurrentLimiting == Logic.Models.BatteryOnOff.ON;
             HeaterOn = data.IndicationStatus.HeatingFilm == Logic.Models.BatteryOnOff.ON;
-            AcIn = data.IndicationStatus.AcIn == Logic.Models.BatteryEffectiveNormal.Effective;
-            Fully = data.ProtectionStatus2.Fully == Logic.Models.BatteryProtectionStatus.Occur;
+            AcIn = data.IndicationStatus.AcIn == Logic.Models.BatteryEffectiveNormal.EFFECTIVE;
+            Fully = data.ProtectionStatus2.Fully == Logic.Models.BatteryProtectionStatus.PROTECTION;
             // Labels are added in a fixed order, and that order carries through to the joined
             // strings below.
             List<string> protectStatuses = new List<string>();
-            if (data.ProtectionStatus1.ChargeHighVoltage == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus1.ChargeHighVoltage == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("Charger OVP"));
             // A short-circuit flag is shown as a short circuit only while the charger is connected
             // normally. If the charger is reversed, the same flag is shown as an inverted charger
             // instead.
-            if (data.ProtectionStatus1.ShortCircuit == Logic.Models.BatteryProtectionStatus.Occur)
-                protectStatuses.Add(data.IndicationStatus.ReverseConnectionOfCharger == Logic.Models.BatteryReverseNormal.Normal ? ResourceHelper.GetResourceSafe("SCP") : ResourceHelper.GetResourceSafe("Charger Inversed"));
-            if (data.ProtectionStatus1.DischargeOvercurrent == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus1.ShortCircuit == Logic.Models.BatteryProtectionStatus.PROTECTION)
+                protectStatuses.Add(data.IndicationStatus.ReverseConnectionOfCharger == Logic.Models.BatteryReverseNormal.NORMAL ? ResourceHelper.GetResourceSafe("SCP") : ResourceHelper.GetResourceSafe("Charger Inversed"));
+            if (data.ProtectionStatus1.DischargeOvercurrent == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("DSG OCP"));
-            if (data.ProtectionStatus1.ChargingOvercurrent == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus1.ChargingOvercurrent == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("CHG OCP"));
-            if (data.ProtectionStatus1.TotalUndervoltage == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus1.TotalUndervoltage == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("Pack UVP"));
-            if (data.ProtectionStatus1.TotalPressureOverVoltage == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus1.TotalPressureOverVoltage == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("Pack OVP"));
-            if (data.ProtectionStatus1.BatteryUndervoltage == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus1.BatteryUndervoltage == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("Cell UVP"));
-            if (data.ProtectionStatus1.BatteryOverVoltage == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus1.BatteryOverVoltage == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("Cell OVP"));
-            if (data.ProtectionStatus2.EnvironmentalLowTemperature == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus2.EnvironmentalLowTemperature == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("ENV UTP"));
-            if (data.ProtectionStatus2.EnvironmentalHighTemperature == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus2.EnvironmentalHighTemperature == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("ENV OTP"));
-            if (data.ProtectionStatus2.MosHighTemperature == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus2.MosHighTemperature == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("MOS OTP"));
-            if (data.ProtectionStatus2.BatteryDischargeLowTemperature == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus2.BatteryDischargeLowTemperature == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("DSG UTP"));
-            if (data.ProtectionStatus2.BatteryChargingLowTemperature == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus2.BatteryChargingLowTemperature == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("CHG UTP"));
-            if (data.ProtectionStatus2.BatteryDischargeHighTemperature == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus2.BatteryDischargeHighTemperature == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("DSG OTP"));
-            if (data.ProtectionStatus2.BatteryChargingHighTemperature == Logic.Models.BatteryProtectionStatus.Occur)
+            if (data.ProtectionStatus2.BatteryChargingHighTemperature == Logic.Models.BatteryProtectionStatus.PROTECTION)
                 protectStatuses.Add(ResourceHelper.GetResourceSafe("CHG OTP"));
             List<string> faultStatuses = new List<string>();
-            if (data.FaultStatus.HeatingFilm == Logic.Models.BatteryFailure.Occur)
+            if (data.FaultStatus.HeatingFilm == Logic.Models.BatteryFailure.FAILURE)
                 faultStatuses.Add(ResourceHelper.GetResourceSafe("Heater Fault"));
-            if (data.FaultStatus.CCB == Logic.Models.BatteryFailure.Occur)
+            if (data.FaultStatus.CCB == Logic.Models.BatteryFailure.FAILURE)
                 faultStatuses.Add(ResourceHelper.GetResourceSafe("CCB Fault"));
-            if (data.FaultStatus.Sampling == Logic.Models.BatteryFailure.Occur)
+            if (data.FaultStatus.Sampling == Logic.Models.BatteryFailure.FAILURE)
                 faultStatuses.Add(ResourceHelper.GetResourceSafe("Sampling Fault"));
-            if (data.FaultStatus.BatteryCells == Logic.Models.BatteryFailure.Occur)
+            if (data.FaultStatus.BatteryCells == Logic.Models.BatteryFailure.FAILURE)
                 faultStatuses.Add(ResourceHelper.GetResourceSafe("Cell Fault"));
-            if (data.FaultStatus.TemperatureSensor == Logic.Models.BatteryFailure.Occur)
+            if (data.FaultStatus.TemperatureSensor == Logic.Models.BatteryFailure.FAILURE)
                 faultStatuses.Add(ResourceHelper.GetResourceSafe("NTC Fault"));
-            if (data.FaultStatus.DischargeMOS == Logic.Models.BatteryFailure.Occur)
+            if (data.FaultStatus.DischargeMOS == Logic.Models.BatteryFailure.FAILURE)
                 faultStatuses.Add(ResourceHelper.GetResourceSafe("DSG MOS Fault"));
-            if (data.FaultStatus.ChargeMOS == Logic.Models.BatteryFailure.Occur)
+            if (data.FaultStatus.ChargeMOS == Logic.Models.BatteryFailure.FAILURE)
                 faultStatuses.Add(ResourceHelper.GetResourceSafe("CHG MOS Fault"));
             List<string> alarmStatuses = new List<string>();
-            if (data.AlarmState1.DischargeOvercurrent == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState1.DischargeOvercurrent == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("DSG OC"));
-            if (data.AlarmState1.ChargeOvercurrent == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState1.ChargeOvercurrent == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("CHG OC"));
-            if (data.AlarmState1.TotalUnderVoltage == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState1.TotalUnderVoltage == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("Pack UV"));
-            if (data.AlarmState1.TotalOverVoltage == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState1.TotalOverVoltage == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("Pack OV"));
-            if (data.AlarmState1.BatteryUndervoltage == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState1.BatteryUndervoltage == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("Cell UV"));
-            if (data.AlarmState1.BatteryOverVoltage == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState1.BatteryOverVoltage == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("Cell OV"));
-            if (data.AlarmState2.LowPower == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.LowPower == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("SOC Low"));
-            if (data.AlarmState2.MosHighTemperature == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.MosHighTemperature == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("MOS OT"));
-            if (data.AlarmState2.AmbientLowTemperature == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.AmbientLowTemperature == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("ENV UT"));
-            if (data.AlarmState2.AmbientHighTemperature == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.AmbientHighTemperature == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("ENV OT"));
-            if (data.AlarmState2.BatteryDischargeLowTemperature == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.BatteryDischargeLowTemperature == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("DSG UT"));
-            if (data.AlarmState2.BatteryChargingLowTemperature == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.BatteryChargingLowTemperature == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("CHG UT"));
-            if (data.AlarmState2.BatteryDischargeHighTemperature == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.BatteryDischargeHighTemperature == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("DSG OT"));
-            if (data.AlarmState2.BatteryChargingHighTemperature == Logic.Models.BatteryAlarmState.Alarm)
+            if (data.AlarmState2.BatteryChargingHighTemperature == Logic.Models.BatteryAlarmState.ALARM)
                 alarmStatuses.Add(ResourceHelper.GetResourceSafe("CHG OT"));
             // Each assignment passes a new list instance. A binding therefore gets a change
             // notification even when the contents match the previous refresh.
@@ -468,9 +468,9 @@ namespace BMS.ViewModels
 
             // These three flags come from the control status, which is a separate source from the
             // indication status used by CHGLimitOn in RefreshStates.
-            AudioAlarmOn = data.ControlStatus.BuzzerAlarmFunction == Logic.Models.BatteryEnableDisable.ON;
-            LightAlarmOn = data.ControlStatus.LedAlarmFunction == Logic.Models.BatteryEnableDisable.ON;
-            LimitOn = data.ControlStatus.ChargingCurrentLimitingFunction == Logic.Models.BatteryEnableDisable.ON;
+            AudioAlarmOn = data.ControlStatus.BuzzerAlarmFunction == Logic.Models.BatteryEnableDisable.ENABLE;
+            LightAlarmOn = data.ControlStatus.LedAlarmFunction == Logic.Models.BatteryEnableDisable.ENABLE;
+            LimitOn = data.ControlStatus.ChargingCurrentLimitingFunction == Logic.Models.BatteryEnableDisable.ENABLE;
 
             RefreshStates(data);
         }
@@ -519,7 +519,7 @@ namespace BMS.ViewModels
             {
                 return value;
             }
-            return Logic.Models.BatteryAlarm.Normal;
+            return Logic.Models.BatteryAlarm.NORMAL;
         }
 
         /// <summary>
@@ -531,7 +531,7 @@ namespace BMS.ViewModels
             {
                 return value;
             }
-            return Logic.Models.BatteryAlarm.Normal;
+            return Logic.Models.BatteryAlarm.NORMAL;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using BMS.Logic.Models;
 using BMS.MVVM;
-using BMS.MVVM.Validation;
 using System;
 using System.ComponentModel.DataAnnotations;
 
@@ -25,13 +24,13 @@ namespace BMS.ViewModels
 			{
 				switch (alarm)
 				{
-					case BatteryAlarm.Normal:
+					case BatteryAlarm.NORMAL:
 						return ValidationResult.Success;
 
-					case BatteryAlarm.UnderVoltage:
+					case BatteryAlarm.BELOW_LOWER_LIMIT:
 						return new ValidationResult(ResourceHelper.GetResourceSafe($"Value is below than lower limit."), new[] { propertyName });
 
-					case BatteryAlarm.OverVoltage:
+					case BatteryAlarm.ABOVE_UPPER_LIMIT:
 						return new ValidationResult(ResourceHelper.GetResourceSafe($"Value is above than upper limit."), new[] { propertyName });
 
 					default:
@@ -57,15 +56,15 @@ namespace BMS.ViewModels
 
 				switch (alarm)
 				{
-					case BatteryAlarm.Normal:
+					case BatteryAlarm.NORMAL:
 						// A cell with no alarm still fails validation when the equilibrium flag is
 						// set.
 						return equilibrium ? new ValidationResult(ResourceHelper.GetResourceSafe($"Not in equilibrium."), new[] { propertyName }) : ValidationResult.Success;
 
-					case BatteryAlarm.UnderVoltage:
+					case BatteryAlarm.BELOW_LOWER_LIMIT:
 						return new ValidationResult(string.Format(ResourceHelper.GetResourceSafe("Value is below than lower limit{0}"), equalibrium), new[] { propertyName });
 
-					case BatteryAlarm.OverVoltage:
+					case BatteryAlarm.ABOVE_UPPER_LIMIT:
 						return new ValidationResult(string.Format(ResourceHelper.GetResourceSafe("Value is above than upper limit{0}"), equalibrium), new[] { propertyName });
 
 					default:

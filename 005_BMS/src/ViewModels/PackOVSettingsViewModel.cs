@@ -30,7 +30,7 @@ namespace BMS.ViewModels
 		{
 			// Every Selected value is dereferenced with .Value, so Write must only run after
 			// required-field checks have passed; a null throws.
-			batteryService.SetOverallOvercharge(address, IsChecked ? BatteryEnableDisable.Enabled : BatteryEnableDisable.Disabled, new TotalVoltage(SelectedAlarm.Value), new TotalVoltage(SelectedProtect.Value), new TotalVoltage(SelectedRelease.Value), SelectedDelay.Value);
+			batteryService.SetOverallOvercharge(address, IsChecked ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE, new TotalVoltage(SelectedAlarm.Value), new TotalVoltage(SelectedProtect.Value), new TotalVoltage(SelectedRelease.Value), SelectedDelay.Value);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace BMS.ViewModels
 		{
 			// .Value on each field throws if any is null, so required-field checks must pass
 			// first.
-			batteryService.SetOverallOverdischarge(address, IsChecked ? BatteryEnableDisable.Enabled : BatteryEnableDisable.Disabled, new TotalVoltage(SelectedAlarm.Value), new TotalVoltage(SelectedProtect.Value), new TotalVoltage(SelectedRelease.Value), SelectedDelay.Value);
+			batteryService.SetOverallOverdischarge(address, IsChecked ? BatteryEnableDisable.ENABLE : BatteryEnableDisable.DISENABLE, new TotalVoltage(SelectedAlarm.Value), new TotalVoltage(SelectedProtect.Value), new TotalVoltage(SelectedRelease.Value), SelectedDelay.Value);
 		}
 	}
 }

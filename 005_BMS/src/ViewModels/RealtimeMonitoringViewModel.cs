@@ -59,7 +59,7 @@ namespace BMS.ViewModels
             Intervalls = new ObservableCollection<int>(Enumerable.Range(1, 5));
             SelectedIntervall = 1;
             Packs = new ObservableCollection<BatteryPack>(Enum.GetValues(typeof(BatteryPack)).Cast<BatteryPack>());
-            SelectedPack = BatteryPack.Pack1;
+            SelectedPack = BatteryPack.PACK1;
             // Default controller address; every battery service call uses the current Address.
             Address = 0x01;
 
@@ -308,7 +308,7 @@ namespace BMS.ViewModels
                 // For a single pack the response is expected to hold one entry, stored under
                 // ChoosedPack, which SelectedPackChanged keeps equal to SelectedPack; an empty
                 // response throws in First() and counts as a comm error.
-                if (SelectedPack != BatteryPack.All)
+                if (SelectedPack != BatteryPack.PACKALL)
                 {
                     packInformations[choosedPack].RefreshData(packAnalogQuantityResponse.Packs.First().Value);
                     updatedPacks.Add(choosedPack);
@@ -336,7 +336,7 @@ namespace BMS.ViewModels
             try
             {
                 PackAlarmResponse packAlarmResponse = batteryService.GetPackAlarm(Address, SelectedPack);
-                if (SelectedPack != BatteryPack.All)
+                if (SelectedPack != BatteryPack.PACKALL)
                 {
                     packInformations[choosedPack].RefreshAlarmData(packAlarmResponse.Packs.First().Value);
                     updatedPacks.Add(choosedPack);
@@ -380,9 +380,9 @@ namespace BMS.ViewModels
         /// </summary>
         private void SelectedPackChanged()
         {
-            if (SelectedPack == BatteryPack.All)
+            if (SelectedPack == BatteryPack.PACKALL)
             {
-                ChoosedPack = BatteryPack.Pack1;
+                ChoosedPack = BatteryPack.PACK1;
             }
             else
             {
@@ -397,7 +397,7 @@ namespace BMS.ViewModels
         private void PackChooseExecute(BatteryPack pack)
         {
             ChoosedPack = pack;
-            if (SelectedPack == BatteryPack.All)
+            if (SelectedPack == BatteryPack.PACKALL)
             {
                 return;
             }
@@ -450,7 +450,7 @@ namespace BMS.ViewModels
             {
                 // Sends the state the model already holds; unlike the charge and discharge
                 // switches, nothing is inverted here.
-                batteryService.ControlCommand(Address, SelectedPackData.AudioAlarmOn ? BatteryCommand.AudioAlarmOn : BatteryCommand.AudioAlarmOff);
+                batteryService.ControlCommand(Address, SelectedPackData.AudioAlarmOn ? BatteryCommand.ENABLE_BUZZER_ALARM_FUNCTION : BatteryCommand.DISABLE_BUZZER_ALARM_FUNCTION);
             });
         }
 
@@ -458,7 +458,7 @@ namespace BMS.ViewModels
         {
             MethodExecute(GetResourceSafe("Led alarm"), GetResourceSafe("set"), () =>
             {
-                batteryService.ControlCommand(Address, SelectedPackData.LightAlarmOn ? BatteryCommand.LightAlarmOn : BatteryCommand.LightAlarmOff);
+                batteryService.ControlCommand(Address, SelectedPackData.LightAlarmOn ? BatteryCommand.ENABLE_LED_ALARM : BatteryCommand.DISABLE_LED_ALARM);
             });
         }
 
@@ -466,7 +466,7 @@ namespace BMS.ViewModels
         {
             MethodExecute(GetResourceSafe("CHG limiter"), GetResourceSafe("set"), () =>
             {
-                batteryService.ControlCommand(Address, SelectedPackData.LimitOn ? BatteryCommand.LimitOn : BatteryCommand.LimitOff);
+                batteryService.ControlCommand(Address, SelectedPackData.LimitOn ? BatteryCommand.ENABLE_CURRENT_LIMITING_FUNCTION : BatteryCommand.DISABLE_CURRENT_LIMITING_FUNCTION);
             });
         }
 

@@ -102,7 +102,7 @@ namespace BMS.ViewModels
         /// </summary>
         protected void SetDatas(DataTypes.TemperatureResponse response)
         {
-            IsChecked = response.Control == DataTypes.BatteryEnableDisable.Pass;
+            IsChecked = response.Control == DataTypes.BatteryEnableDisable.ENABLE;
             SelectedChargingAlarm = response.ChargingAlarm.Value;
             SelectedChargingProtect = response.ChargingProtection.Value;
             SelectedChargingRelease = response.ChargingRecovery.Value;

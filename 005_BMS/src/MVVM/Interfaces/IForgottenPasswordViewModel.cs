@@ -1,0 +1,9 @@
+using BMS.ViewModels;
+using System.ComponentModel;
+
+namespace BMS.MVVM.Interfaces
+{
+    public interface IForgottenPasswordViewModel : IViewModel, IDataErrorInfo
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BMS.ViewModels;
+
+namespace BMS.MVVM.Interfaces
+{
+    public interface ISystemConfigView : IView
+    {
+    }
+}
