@@ -125,3 +125,19 @@ namespace BMS.Tests.Program
         public static bool Can(this System.Windows.Input.ICommand command, object parameter = null) => command.CanExecute(parameter);
     }
 }
+
+namespace BMS.Tests.Program
+{
+    public static class Wait
+    {
+        public static void Until(System.Func<bool> condition, int milliseconds = 10000)
+        {
+            var end = System.DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (!condition())
+            {
+                if (System.DateTime.UtcNow > end) throw new System.TimeoutException("Condition not met");
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+    }
+}
