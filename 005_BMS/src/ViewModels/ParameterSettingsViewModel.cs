@@ -197,10 +197,8 @@ namespace BMS.ViewModels
 				foreach (var setting in settings)
 					if (!ValidationHelper.IsValid(setting))
 					{
-						toasterHandler.Show($"{GetResourceSafe("Write all")} " + GetResourceSafe("error"), GetResourceSafe("One of the fields is invalid"), ToastTypes.Error, false);
-						// This returns from the lambda only, so the success toast still follows
-						// this error toast.
-						return;
+						// Thrown so that MethodExecute shows this refusal as the only toast.
+						throw new ValidationException(GetResourceSafe("One of the fields is invalid"));
 					}
 
 				foreach (var setting in settings)

@@ -61,3 +61,29 @@ namespace BMS.Tests.Program
         public T Get<T>() => ServiceLocator.GetRequiredService<T>();
     }
 }
+
+namespace BMS.Tests.Program
+{
+    /// <summary>
+    /// The program against the backend stand-in, logged in as the given user.
+    /// </summary>
+    public static class SignedIn
+    {
+        public static async System.Threading.Tasks.Task<(ProgramFixture, Backend.BackendFixture)> StartAsync(string user, Dictionary<string, string> settings = null)
+        {
+            var backend = await Backend.BackendFixture.StartAsync();
+            var values = new Dictionary<string, string>(settings ?? new())
+            {
+                ["bmsBackendApi:uri"] = backend.Url,
+                ["auth:endpoint"] = backend.Url + Stubs.Backend.Backend.TokenPath,
+                ["auth:userEndpoint"] = backend.Url + Stubs.Backend.Backend.UserPath,
+            };
+            var program = new ProgramFixture(values);
+            if (user != null)
+            {
+                await program.Get<IOauthViewModel>().LoginAsync(user, user);
+            }
+            return (program, backend);
+        }
+    }
+}
