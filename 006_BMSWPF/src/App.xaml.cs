@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Threading;
 using BMS.MVVM;
 using BMS.MVVM.Interfaces;
-using BMS.MVVM.Services;
 using BMS.ViewModels;
 using BMS.Logic.Services;
 using BMS.WPF.Controls;
@@ -32,7 +31,7 @@ namespace BMS.WPF
 
             // Runs after InitializeServices because the culture name is read from the Localization
             // options it registers.
-            var cultureInfo = System.Globalization.CultureInfo.CreateSpecificCulture(ServiceLocator.GetService<IOptions<Localization>>().Value.CultureInfo);
+            var cultureInfo = System.Globalization.CultureInfo.CreateSpecificCulture(ServiceLocator.GetService<IOptions<BMS.MVVM.Localization>>().Value.CultureInfo);
             ResourceHelper.ActiveCulture = cultureInfo;
             Thread.CurrentThread.CurrentCulture = cultureInfo;
             Thread.CurrentThread.CurrentUICulture = cultureInfo;

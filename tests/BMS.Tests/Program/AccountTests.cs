@@ -35,7 +35,7 @@ namespace BMS.Tests.Program
             Assert.Equal("Olga Operator", login.OauthViewModel.LoggedOn);
             Assert.True(login.OauthViewModel.IsInRole("bms.role.operator"));
             Assert.False(login.OauthViewModel.IsInRole("bms.role.admin"));
-            Assert.Empty(login.Password);
+            Wait.Until(() => login.Password == string.Empty);
         }
 
         [Fact]

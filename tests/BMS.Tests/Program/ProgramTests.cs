@@ -8,6 +8,7 @@ using BMS.MVVM.Models;
 using BMS.MVVM.ViewModels;
 using BMS.Tests.Logic;
 using BMS.ViewModels;
+using Microsoft.Extensions.Configuration;
 using Xunit;
 using CompareAttribute = BMS.ViewModels.CompareAttribute;
 
@@ -34,6 +35,29 @@ namespace BMS.Tests.Program
             Assert.IsType<ChangePasswordViewModel>(program.Get<IChangePasswordViewModel>());
             Assert.IsType<ForgottenPasswordViewModel>(program.Get<IForgottenPasswordViewModel>());
             Assert.Same(program.Get<IOauthViewModel>(), program.Get<BMS.Logic.IBmsTokenResolver>());
+        }
+
+        [Fact]
+        public void ShippedSettingsGiveWorkingRanges()
+        {
+            var root = System.AppContext.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(root, "BMS.sln")))
+            {
+                root = System.IO.Path.GetDirectoryName(root);
+            }
+            var shipped = new ConfigurationBuilder()
+                .AddJsonFile(System.IO.Path.Combine(root, "006_BMSWPF", "appsettings.json")).Build()
+                .AsEnumerable().Where(p => p.Value != null).ToDictionary(p => p.Key, p => p.Value);
+            var program = new ProgramFixture(shipped);
+            var main = (MainViewModel)program.Main;
+
+            var settings = (ParameterSettingsViewModel)main.ParameterSettingsViewModel;
+            Assert.Equal(201, settings.CellOVSettings.AlarmValues.Count);
+            Assert.Equal((2.00m, 3.50m), (settings.CellUVSettings.AlarmValues.First(), settings.CellUVSettings.AlarmValues.Last()));
+            var config = (SystemConfigViewModel)main.SystemConfigViewModel;
+            config.SelectedVref = 1999;
+            Assert.False(config.VrefCalibrationCommand.Can());
+            Assert.Equal("127.0.0.1", shipped["deviceTcp:host"]);
         }
 
         [Fact]
