@@ -109,10 +109,16 @@ namespace BMS.Stubs.Battery
 
         private double TempThreshold(byte get, int offset) => ((parameters[get][offset] << 8 | parameters[get][offset + 1]) - 2730) / 10.0;
 
-        private byte[] PackAnalog(Pack pack)
+        /// <summary>
+        /// Cells, temperatures, current and total voltage, as the analog and history replies
+        /// begin.
+        /// </summary>
+        private static byte[] Measurements(Pack pack)
             => Concat((byte)pack.CellMilliVolts.Length, pack.CellMilliVolts.SelectMany(v => U16(v)), (byte)pack.Temperatures.Length,
-                pack.Temperatures.SelectMany(Temp), Amp(pack.Current), Volt(pack.CellMilliVolts.Sum(v => v) / 1000.0),
-                parameters[0xA6].Take(2), (byte)0, parameters[0xA6].Skip(2).Take(2), U16(pack.Cycles), parameters[0xA6].Skip(4));
+                pack.Temperatures.SelectMany(Temp), Amp(pack.Current), Volt(pack.CellMilliVolts.Sum(v => v) / 1000.0));
+
+        private byte[] PackAnalog(Pack pack)
+            => Concat(Measurements(pack), parameters[0xA6].Take(2), (byte)0, parameters[0xA6].Skip(2).Take(2), U16(pack.Cycles), parameters[0xA6].Skip(4));
 
         private byte CellAlarm(ushort mv) => mv / 1000.0 >= Threshold(0xD1, 1) ? (byte)2 : mv / 1000.0 <= Threshold(0xD3, 1) ? (byte)1 : (byte)0;
 
@@ -138,9 +144,7 @@ namespace BMS.Stubs.Battery
                     pack.Temperatures.Select(t => t >= TempThreshold(0xDD, 1) ? (byte)2 : (byte)0), (byte)0, (byte)0, (byte)0,
                     (byte)0, (byte)0, indication, control, (byte)0, (byte)0, (byte)0, AlarmState1(pack), AlarmState2(pack));
             }
-            return Concat((byte)pack.CellMilliVolts.Length, pack.CellMilliVolts.SelectMany(v => U16(v)), (byte)pack.Temperatures.Length,
-                pack.Temperatures.SelectMany(Temp), Amp(pack.Current), Volt(pack.CellMilliVolts.Sum(v => v) / 1000.0),
-                parameters[0xA6].Take(4), (byte)0, (byte)0, (byte)0, AlarmState1(pack), AlarmState2(pack), indication, U16(pack.Cycles));
+            return Concat(Measurements(pack), parameters[0xA6].Take(4), (byte)0, (byte)0, (byte)0, AlarmState1(pack), AlarmState2(pack), indication, U16(pack.Cycles));
         }
 
         private (byte, byte[]) Packed(byte[] info, Func<Pack, byte[]> layout)
@@ -155,12 +159,16 @@ namespace BMS.Stubs.Battery
 
         private static int Checksum(string text) => (-text.Sum(c => c)) & 0xFFFF;
 
+        /// <summary>
+        /// The LENGTH field's top nibble: the sum of the count's three nibbles, negated mod 16.
+        /// </summary>
+        private static int LengthChecksum(int lenid) => -((lenid >> 8) + (lenid >> 4 & 0xF) + (lenid & 0xF)) & 0xF;
+
         public static byte[] Frame(byte address, byte cid2, byte[] info)
         {
             var infoHex = Hex(info);
             var lenid = infoHex.Length;
-            var lchksum = -((lenid >> 8) + (lenid >> 4 & 0xF) + (lenid & 0xF)) & 0xF;
-            var body = $"25{address:X2}46{cid2:X2}{lchksum << 12 | lenid:X4}{infoHex}";
+            var body = $"25{address:X2}46{cid2:X2}{LengthChecksum(lenid) << 12 | lenid:X4}{infoHex}";
             return Encoding.ASCII.GetBytes($"~{body}{Checksum(body):X4}\r");
         }
 
@@ -188,7 +196,7 @@ namespace BMS.Stubs.Battery
                     return Frame(address, VersionError, Array.Empty<byte>());
                 }
                 var lenid = (bytes[4] & 0xF) << 8 | bytes[5];
-                if ((bytes[4] >> 4) != (-((lenid >> 8) + (lenid >> 4 & 0xF) + (lenid & 0xF)) & 0xF))
+                if ((bytes[4] >> 4) != LengthChecksum(lenid))
                 {
                     return Frame(address, LengthChecksumError, Array.Empty<byte>());
                 }

@@ -56,8 +56,7 @@ namespace BMS.ViewModels
             get => isConnected;
             private set => SetProperty(ref isConnected, value, () =>
             {
-                OpenCommand.RaiseCanExecuteChanged();
-                CloseCommand.RaiseCanExecuteChanged();
+                CommandsRaiseCanExecuteChanged();
                 RaisePropertyChanged(nameof(IsSerialDriverActiveAndOpen));
             });
         }
@@ -71,6 +70,12 @@ namespace BMS.ViewModels
         public DelegateCommand CloseCommand { get; }
 
         public T ChangeTo<T>() where T : IDriver => driverStore.ChangeTo<T>();
+
+        private void CommandsRaiseCanExecuteChanged()
+        {
+            OpenCommand.RaiseCanExecuteChanged();
+            CloseCommand.RaiseCanExecuteChanged();
+        }
 
         private void OpenExecute()
         {
@@ -86,15 +91,13 @@ namespace BMS.ViewModels
                 logger.LogError(e.ToString());
                 toasterHandler.Show(GetResourceSafe("Connect error"), e.Message, ToastTypes.Error);
             }
-            OpenCommand.RaiseCanExecuteChanged();
-            CloseCommand.RaiseCanExecuteChanged();
+            CommandsRaiseCanExecuteChanged();
         }
 
         private void CloseExecute()
         {
             driverStore.Close();
-            OpenCommand.RaiseCanExecuteChanged();
-            CloseCommand.RaiseCanExecuteChanged();
+            CommandsRaiseCanExecuteChanged();
         }
 
         protected override void OnActivatedCore()
