@@ -21,14 +21,6 @@ namespace BMS.Tests.Program
     {
         private static DeviceControlViewModel DeviceControl(ProgramFixture program) => (DeviceControlViewModel)((MainViewModel)program.Main).DeviceControlViewModel;
 
-        private static void Connect(ProgramFixture program, BatteryFixture battery)
-        {
-            var panel = program.Get<DriverStoreViewModel>();
-            panel.SelectedPort = battery.Port;
-            panel.OpenCommand.Run();
-            Wait.Until(() => panel.IsSerialDriverActiveAndOpen);
-        }
-
         private static void Fill(DeviceRegistrationViewModel form)
         {
             form.CustomerName = "Acme Kft.";
@@ -62,7 +54,7 @@ namespace BMS.Tests.Program
             var (program, backend, board) = await StartWithBoardAsync("admin");
             await using var _b = backend;
             await using var _board = board;
-            Connect(program, battery);
+            program.Connect(battery);
             var form = (DeviceRegistrationViewModel)DeviceControl(program).RegistrationViewModel;
             Assert.Equal("HU", form.AddressCountry);
             Fill(form);
@@ -153,7 +145,7 @@ namespace BMS.Tests.Program
             using var battery = new BatteryFixture();
             var (program, backend) = await SignedIn.StartAsync("operator");
             await using var _b = backend;
-            Connect(program, battery);
+            program.Connect(battery);
             var raw = Enumerable.Range(0, 1300).Select(i => (byte)(i * 7)).ToArray();
             backend.Backend.Firmwares.Add(new ElasticDto<FirmwareDto>(new FirmwareDto { Version = 2.1, FileName = "bms-2.1.bin", ValidFrom = DateTimeOffset.UtcNow.AddDays(-1), Raw = raw }, "fw-1"));
             var update = (DeviceSoftwareUpdateViewModel)DeviceControl(program).SoftwareUpdateViewModel;

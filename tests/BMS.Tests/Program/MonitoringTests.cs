@@ -17,9 +17,7 @@ namespace BMS.Tests.Program
         {
             var battery = new BatteryFixture();
             var program = new ProgramFixture();
-            var panel = program.Get<DriverStoreViewModel>();
-            panel.SelectedPort = battery.Port;
-            panel.OpenCommand.Run();
+            program.Connect(battery);
             return (battery, program, (MainViewModel)program.Main);
         }
 

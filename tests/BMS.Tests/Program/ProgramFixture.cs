@@ -59,6 +59,17 @@ namespace BMS.Tests.Program
         public IMainViewModel Main { get; }
 
         public T Get<T>() => ServiceLocator.GetRequiredService<T>();
+
+        /// <summary>
+        /// Opens the battery's port through the connection panel, as the user does.
+        /// </summary>
+        public void Connect(Logic.BatteryFixture battery)
+        {
+            var panel = Get<DriverStoreViewModel>();
+            panel.SelectedPort = battery.Port;
+            panel.OpenCommand.Run();
+            Wait.Until(() => panel.IsSerialDriverActiveAndOpen);
+        }
     }
 }
 
