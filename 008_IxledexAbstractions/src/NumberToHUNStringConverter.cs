@@ -115,7 +115,8 @@ namespace Ixledex.Abstractions
                             // An all-zero group adds no group word, so 1000000 has no "ezer".
                             if (Convert.ToInt32(str.Substring(ofs, dgr)) > 0)
                             {
-                                AddNum(Ones(str, len) + CUTAG[Convert.ToInt32(Decimal.Divide(ctr - 1, 3))] + sep, money);
+                                // Before a group word 2 is "két"; "kettő" stays only at the end.
+                                AddNum((ctr > 1 ? Ones(str, len).Replace("kettő", "két") : Ones(str, len)) + CUTAG[Convert.ToInt32(Decimal.Divide(ctr - 1, 3))] + sep, money);
                             }
                         }
                         //'tízesek
@@ -126,7 +127,7 @@ namespace Ixledex.Abstractions
                         //'százasok
                         if (Decimal.Remainder(ctr, (decimal)3) == Decimal.Zero && Ones(str, len) != "")
                         {
-                            AddNum(Ones(str, len) + "száz", money);
+                            AddNum(Ones(str, len).Replace("kettő", "két") + "száz", money);
                         }
                     }
 

@@ -562,6 +562,10 @@ namespace Ixledex.Protocol.Com
                                 }
                             }
                         }
+                        else
+                        {
+                            break;
+                        }
                     }
                     catch (OperationCanceledException)
                     {

@@ -85,7 +85,7 @@ namespace BMS.Stubs.Battery
         {
             [0xA0] = Concat(U16(3000), U16(60)),
             [0xA6] = Concat(U16(5000), U16(10000), U16(10000)),
-            [0xAF] = Concat(U16(2800), U16(100), (byte)10),
+            [0xAF] = Concat(U16(40000), U16(1000), (byte)10),
             [0xB6] = Concat(U16(3400), U16(30)),
             [0xB8] = new byte[] { 10 },
             [0xBA] = Time(new DateTime(2024, 1, 1)),

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -51,6 +52,26 @@ namespace BMS.Tests.Device
 
             var error = await Assert.ThrowsAsync<DeviceTcpException>(() => proxy.StartRegistrationAsync("SN-1", DateTimeOffset.Now, customer, certificates));
             Assert.Equal(409, error.Code);
+        }
+
+        [Fact]
+        public async Task AClientThatClosesAtOnceDoesNotStopTheServer()
+        {
+            await using var board = BoardStandIn.Start(BoardStandIn.FreePort(), ServerCertificate);
+            using (var early = new TcpClient())
+            {
+                await early.ConnectAsync(IPAddress.Loopback, board.Port);
+                using var tls = new SslStream(early.GetStream(), false, (s, c, ch, e) => true);
+                await tls.AuthenticateAsClientAsync(new SslClientAuthenticationOptions
+                {
+                    TargetHost = "127.0.0.1",
+                    ClientCertificates = new X509CertificateCollection { ClientCertificate },
+                });
+            }
+
+            using var proxy = Factory().GetTcpProxy("127.0.0.1", board.Port);
+            await proxy.OpenAsync(ClientCertificate).WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal(DeviceState.NONE, (await proxy.PingAsync()).DeviceState);
         }
 
         [Fact]

@@ -12,6 +12,10 @@ namespace BMS.Tests.Libraries
             Assert.Equal("tizenkettő", NumberToHUNStringConverter.MoneyToString(12));
             Assert.Equal("mínusz huszonöt", NumberToHUNStringConverter.MoneyToString(-25));
             Assert.Equal("nulla", NumberToHUNStringConverter.MoneyToString(0));
+            Assert.Equal("kétszázhuszonkettő", NumberToHUNStringConverter.MoneyToString(222));
+            Assert.Equal("kétezer-egy", NumberToHUNStringConverter.MoneyToString(2001));
+            Assert.Equal("tizenkétezer", NumberToHUNStringConverter.MoneyToString(12000));
+            Assert.Equal("kétmillió", NumberToHUNStringConverter.MoneyToString(2000000));
             Assert.EndsWith("9 számjegyig működik!", NumberToHUNStringConverter.MoneyToString(1234567890));
         }
 

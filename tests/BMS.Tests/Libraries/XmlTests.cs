@@ -14,6 +14,7 @@ namespace BMS.Tests.Libraries
         {
             [XmlElement("name")] public string Name { get; set; }
             [XmlElement("on")] public bool On { get; set; }
+            [XmlAttribute("spare")] public bool Spare { get; set; }
         }
 
         private const string Schema = @"<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'>
@@ -25,12 +26,12 @@ namespace BMS.Tests.Libraries
         public void RoundTripWritesBooleansAsConfigured()
         {
             var config = new XmlReaderWriterConfig { TrueString = "1", FalseString = "0" };
-            var xml = XmlHelper.ToXml(new Doc { Name = "a", On = true }, null, null, null, config);
-            Assert.Equal("<doc><name>a</name><on>1</on></doc>", xml);
+            var xml = XmlHelper.ToXml(new Doc { Name = "a", On = true, Spare = true }, null, null, null, config);
+            Assert.Equal("<doc spare=\"1\"><name>a</name><on>1</on></doc>", xml);
             var back = xml.FromXml<Doc>();
             Assert.Equal("a", back.Name);
-            Assert.True(back.On);
-            Assert.Equal("<doc><name>a</name><on>false</on></doc>", XmlHelper.ToXml(new Doc { Name = "a" }));
+            Assert.True(back.On && back.Spare);
+            Assert.Equal("<doc spare=\"false\"><name>a</name><on>false</on></doc>", XmlHelper.ToXml(new Doc { Name = "a" }));
         }
 
         [Fact]
