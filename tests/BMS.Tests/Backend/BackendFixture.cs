@@ -69,8 +69,6 @@ namespace BMS.Tests.Backend
 
         public string Authorization { get; set; }
 
-        public int Refreshes { get; private set; }
-
         private async Task<HttpResponseMessage> RequestAsync(Dictionary<string, string> form)
         {
             using var http = new HttpClient();
@@ -96,7 +94,6 @@ namespace BMS.Tests.Backend
 
         public async Task<string> RefreshTokenAsync()
         {
-            Refreshes++;
             await RequestAsync(new() { ["grant_type"] = "refresh_token", ["refresh_token"] = refreshToken });
             return Authorization;
         }

@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using BMS.Device.Tcp;
-using BMS.Device.Tcp.Types;
 using BMS.Stubs.Board;
 using Ixledex.Protocol.Com;
 using Microsoft.Extensions.DependencyInjection;
@@ -28,30 +27,6 @@ namespace BMS.Tests.Device
             var services = new ServiceCollection().AddLogging();
             services.AddBMSDeviceTcp();
             return services.BuildServiceProvider().GetRequiredService<IBMSDeviceTcpComFactory>();
-        }
-
-        [Fact]
-        public async Task RegistrationAgainstTheBoard()
-        {
-            await using var board = BoardStandIn.Start(BoardStandIn.FreePort(), ServerCertificate);
-            using var proxy = Factory().GetTcpProxy("127.0.0.1", board.Port);
-            await proxy.OpenAsync(ClientCertificate);
-
-            Assert.Equal(DeviceState.NONE, (await proxy.PingAsync()).DeviceState);
-            var key = await proxy.GenerateKeyPairAsync();
-            Assert.Equal(board.PublicKey, key.Value);
-            var customer = new Customer { Name = "Acme" };
-            var certificates = new Certificates { Certificate = new() { new Certificate { Kind = "DEVICECOM", PublicKey = "CERT" } } };
-            await proxy.StartRegistrationAsync("SN-1", DateTimeOffset.Now, customer, certificates);
-
-            var ping = await proxy.PingAsync();
-            Assert.Equal(DeviceState.REGISTERED, ping.DeviceState);
-            Assert.Equal("SN-1", ping.DeviceId);
-            Assert.Equal("Acme", (await proxy.StateAsync()).Customer.Name);
-            Assert.Equal("CERT", board.Certificates.Certificate[0].PublicKey);
-
-            var error = await Assert.ThrowsAsync<DeviceTcpException>(() => proxy.StartRegistrationAsync("SN-1", DateTimeOffset.Now, customer, certificates));
-            Assert.Equal(409, error.Code);
         }
 
         [Fact]

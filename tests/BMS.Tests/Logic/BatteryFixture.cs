@@ -51,7 +51,7 @@ namespace BMS.Tests.Logic
         /// <summary>
         /// The program's logic services joined as 004's ModuleBinder joins them.
         /// </summary>
-        public static IServiceProvider Services(string backendUrl = "http://127.0.0.1:9", IBmsTokenResolver resolver = null)
+        public static IServiceProvider Services(string backendUrl = "http://127.0.0.1:9")
         {
             var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
             {
@@ -61,7 +61,7 @@ namespace BMS.Tests.Logic
             services.AddLogging();
             services.ConfigureBMSLogic(configuration);
             services.AddBMSLogicServices();
-            services.AddSingleton(resolver ?? new PasswordTokenResolver(backendUrl));
+            services.AddSingleton<IBmsTokenResolver>(new PasswordTokenResolver(backendUrl));
             ServiceLocator.SetServiceCollection(services);
             return ServiceLocator.Current;
         }

@@ -137,6 +137,8 @@ namespace BMS.Tests.Program
             Wait.Until(() => realtime.SelectedPackData?.CellVoltage1 > 0, 30000);
             Assert.Equal("BMS-STANDIN-1.0", realtime.SoftwareVersion);
             Assert.True(backend.Backend.Batteries.ContainsKey("SN-07"));
+            program.Get<DriverStoreViewModel>().CloseCommand.Run();
+            Wait.Until(() => !backend.Backend.Connected["SN-07"]);
         }
 
         [Fact]

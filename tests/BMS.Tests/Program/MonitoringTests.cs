@@ -43,6 +43,12 @@ namespace BMS.Tests.Program
             realtime.SwitchChargingCommand.Run();
             Assert.Equal(ToastTypes.Success, program.Toaster.Next().Type);
             Wait.Until(() => !realtime.SelectedPackData.ChargingOn);
+            realtime.SelectedPackData.AudioAlarmOn = false;
+            realtime.SwitchAudioAlarmCommand.Run();
+            Assert.Equal(ToastTypes.Success, program.Toaster.Next().Type);
+            battery.Battery.Packs[0].CellMilliVolts[0] = 3333;
+            Wait.Until(() => realtime.SelectedPackData.CellVoltage1 == 3333);
+            Assert.False(realtime.SelectedPackData.AudioAlarmOn);
 
             realtime.PackChooseCommand.Run(BatteryPack.PACK2);
             Wait.Until(() => realtime.SelectedPackData.CellVoltage1 == 3310);

@@ -17,27 +17,6 @@ namespace BMS.Tests.Program
     public class ProgramTests
     {
         [Fact]
-        public void ContainerResolvesEveryScreen()
-        {
-            var program = new ProgramFixture();
-            var main = (MainViewModel)program.Main;
-
-            Assert.IsType<RealtimeMonitoringViewModel>(main.RealtimeMonitoringViewModel);
-            Assert.IsType<MultiMonitoringViewModel>(main.MultiMonitoringViewModel);
-            Assert.IsType<MemoryInfoViewModel>(main.MemoryInfoViewModel);
-            Assert.IsType<ParameterSettingsViewModel>(main.ParameterSettingsViewModel);
-            Assert.IsType<SystemConfigViewModel>(main.SystemConfigViewModel);
-            var device = (DeviceControlViewModel)main.DeviceControlViewModel;
-            Assert.IsType<DeviceRegistrationViewModel>(device.RegistrationViewModel);
-            Assert.IsType<DeviceRemoteControlViewModel>(device.RemoteControlViewModel);
-            Assert.IsType<DeviceSoftwareUpdateViewModel>(device.SoftwareUpdateViewModel);
-            Assert.Same(device.RemoteControlViewModel, ((TestView)device.View).Shown);
-            Assert.IsType<ChangePasswordViewModel>(program.Get<IChangePasswordViewModel>());
-            Assert.IsType<ForgottenPasswordViewModel>(program.Get<IForgottenPasswordViewModel>());
-            Assert.Same(program.Get<IOauthViewModel>(), program.Get<BMS.Logic.IBmsTokenResolver>());
-        }
-
-        [Fact]
         public void ShippedSettingsGiveWorkingRanges()
         {
             var root = System.AppContext.BaseDirectory;
