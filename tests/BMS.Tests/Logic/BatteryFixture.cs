@@ -51,8 +51,9 @@ namespace BMS.Tests.Logic
         /// <summary>
         /// The program's logic services joined as 004's ModuleBinder joins them.
         /// </summary>
-        public static IServiceProvider Services(string backendUrl = "http://127.0.0.1:9")
+        public static IServiceProvider Services()
         {
+            const string backendUrl = "http://127.0.0.1:9";
             var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
             {
                 ["bmsBackendApi:uri"] = backendUrl,
