@@ -87,7 +87,7 @@ namespace Ixledex.Protocol.Com
             await streamWriteSemaphore.WaitAsync();
             try
             {
-                if (readerCancellationTokenSource != null)
+                if (readerCancellationTokenSource?.IsCancellationRequested == false)
                 {
                     return;
                 }
@@ -543,7 +543,17 @@ namespace Ixledex.Protocol.Com
                                     this.messenger.Logger.LogDebug($"end byte arrived: {messageStream.Count}");
                                     if (!await ProcessHeartBeatAsync(messageStream))
                                     {
-                                        Message message = ProcessMessage(messageStream);
+                                        Message message = null;
+                                        try
+                                        {
+                                            message = ProcessMessage(messageStream);
+                                        }
+                                        catch (Exception e)
+                                        {
+                                            // A malformed frame is dropped; the frames after it
+                                            // in the buffer are still read.
+                                            this.messenger.Logger.LogError(e.ToString());
+                                        }
                                         if (message != null)
                                         {
                                             await messageQueueSemaphore.WaitAsync(cancellationToken);
@@ -572,6 +582,7 @@ namespace Ixledex.Protocol.Com
                     }
                     catch (IOException)
                     {
+                        break;
                     }
                     catch (System.ObjectDisposedException)
                     {

@@ -24,6 +24,7 @@ namespace Ixledex.Protocol.Com
         private readonly IServiceProvider serviceProvider;
         private readonly List<ITcpMessenger> messengers;
         private TcpListener tcpListener;
+        private CancellationTokenSource closeTokenSource;
         public event ClientEventHandler OnClientConnected;
         public event ClientEventHandler OnClientDisconnected;
         /// <summary>
@@ -58,12 +59,14 @@ namespace Ixledex.Protocol.Com
         /// </summary>
         public int? HeartBeatTimeLife { get; set; }
         /// <summary>
-        /// Returns at once; accepting and sweeping run as background tasks that stop only when the
-        /// token is cancelled.
+        /// Returns at once; accepting and sweeping run as background tasks that stop when the
+        /// token is cancelled or CloseAsync is called.
         /// </summary>
         public Task OpenAsync(X509Certificate2 certificate = null, CancellationToken cancellationToken = default)
         {
             this.Certificate = certificate;
+            closeTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+            cancellationToken = closeTokenSource.Token;
             // Binds to every local IPv4 address on Port.
             tcpListener = new TcpListener(IPAddress.Any, Port);
             tcpListener.Start();
@@ -204,7 +207,16 @@ namespace Ixledex.Protocol.Com
                 Messenger = messenger
             });
             
-            await messenger.StartAsync(stream, 5);
+            try
+            {
+                await messenger.StartAsync(stream, 5);
+            }
+            catch
+            {
+                // The client is closed, as after a failed handshake, since no sweep will see it.
+                client.Dispose();
+                throw;
+            }
             
             // Heartbeat settings are set only after StartAsync completes.
             messenger.HeartBeatInterval = this.HeartBeatInterval;
@@ -238,7 +250,9 @@ namespace Ixledex.Protocol.Com
                  tasks = messengers.ToArray().Select(m => m.StopAsync());
             }
             await Task.WhenAll(tasks);
-            // The listener is stopped only after every messenger has stopped.
+            // The listener is stopped only after every messenger has stopped, and after the
+            // accept loop is told to end.
+            closeTokenSource?.Cancel();
             tcpListener.Stop();
             logger.LogDebug("closed");
         }

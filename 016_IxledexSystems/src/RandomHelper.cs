@@ -21,8 +21,9 @@ public class RandomHelper
     {
         var newSignatrue = HMACSHA384Encode(key, raw);
 
-        // The signature must match the Base64 text exactly, including case and padding.
-        return signature == newSignatrue;
+        // The signature must match the Base64 text exactly, including case and padding; the
+        // comparison takes the same time wherever the texts differ.
+        return signature != null && CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(signature), Encoding.UTF8.GetBytes(newSignatrue));
     }
 
     public static string HMACSHA384Encode(byte[] key, byte[] raw)
@@ -37,7 +38,7 @@ public class RandomHelper
     {
         var newSignatrue = HMACSHA384Encode(key, raw);
 
-        return signature == newSignatrue;
+        return signature != null && CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(signature), Encoding.UTF8.GetBytes(newSignatrue));
     }
 
     /// <summary>

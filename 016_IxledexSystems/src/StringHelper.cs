@@ -127,7 +127,8 @@ public static class StringHelper
             i--;
         }
 
-        // Return length of text before whitespace
-        return i + 1;
+        // Return length of text before whitespace; whitespace only at the start leaves no word
+        // to break after, so the line is cut hard at the width.
+        return i < 0 ? max : i + 1;
     }
 }

@@ -35,9 +35,11 @@ namespace BMS.Logic.Services
             // Serializes requests so only one exchange uses the port and readBuffer at a time.
             lock (this.lockObject)
             {
+                // Disposed after the finally block has closed the port.
+                using var reset = new System.Threading.ManualResetEvent(false);
+                var closing = false;
                 try
                 {
-                    var reset = new System.Threading.ManualResetEvent(false);
                     reset.Reset();
                     // A new port is opened per request and closed in the finally block, so Port
                     // and BaudRate changes apply to the next call.
@@ -56,11 +58,20 @@ namespace BMS.Logic.Services
                             // BytesToRead is sampled; a reply arriving more slowly than this is
                             // split across events.
                             System.Threading.Thread.Sleep(100);
-                            logger.LogDebug($"BytesToRead: {serialPort.BytesToRead}");
-                            readBuffer = new byte[serialPort.BytesToRead];
-                            serialPort.Read(this.readBuffer, 0, this.readBuffer.Length);
-                            logger.LogDebug($"{readBuffer.Length}: {ByteExtension.ByteArrayToString(readBuffer)}");
-                            reset.Set();
+                            // A reply that comes once the finally block has begun closing is
+                            // dropped, so it never reads a closed port or the next request's.
+                            lock (reset)
+                            {
+                                if (closing)
+                                {
+                                    return;
+                                }
+                                logger.LogDebug($"BytesToRead: {serialPort.BytesToRead}");
+                                readBuffer = new byte[serialPort.BytesToRead];
+                                serialPort.Read(this.readBuffer, 0, this.readBuffer.Length);
+                                logger.LogDebug($"{readBuffer.Length}: {ByteExtension.ByteArrayToString(readBuffer)}");
+                                reset.Set();
+                            }
                         };
 
                         serialPort.Open();
@@ -72,9 +83,10 @@ namespace BMS.Logic.Services
                     catch (Exception ex)
                     {
                         logger.LogError(ex.ToString());
+                        throw;
                     }
-                    // Waits at most one second for the DataReceived handler; if the port failed to
-                    // open or write, no data arrives and this throws TimeoutException.
+                    // Waits at most one second for the DataReceived handler, and throws
+                    // TimeoutException when no reply arrives.
                     if (!reset.WaitOne(TimeSpan.FromSeconds(1)))
                     {
                         throw new TimeoutException();
@@ -98,6 +110,10 @@ namespace BMS.Logic.Services
                 }
                 finally
                 {
+                    lock (reset)
+                    {
+                        closing = true;
+                    }
                     serialPort.Close();
                 }
             }

@@ -46,8 +46,8 @@ namespace BMS.Logic.Services
         {
             lock (lockObject)
             {
-                // A failed write is only logged, not rethrown, so the method still goes on to
-                // read; the caller then gets whatever the link returns or the read's own failure.
+                // A failed write is logged and rethrown, so no reply is read for a request that
+                // was not sent.
                 try
                 {
                     // When the link is closed the request is skipped silently, yet the read below
@@ -62,6 +62,7 @@ namespace BMS.Logic.Services
                 catch (Exception e)
                 {
                     logger.LogError(e.ToString());
+                    throw;
                 }
 
                 // The read happens outside the try block, so read errors and the frame checks that

@@ -12,7 +12,7 @@ namespace BMS.Logic.Services
     internal class DriverStore : IDriverStore, IDriver
     {
         private IDriver activeDriver;
-        private readonly ReaderWriterLockSlim locker = new ReaderWriterLockSlim();
+        private readonly ReaderWriterLockSlim locker = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
         public DriverStore()
         {
@@ -74,9 +74,8 @@ namespace BMS.Logic.Services
                     // starts unopened.
                     this.activeDriver?.Close();
                     this.activeDriver = ServiceLocator.GetRequiredService<T>();
-                    // Raised while the write lock is still held; a handler that reads ActiveDriver
-                    // on this thread gets LockRecursionException, since the lock does not allow
-                    // recursion.
+                    // Raised while the write lock is still held; the lock allows recursion, so a
+                    // handler on this thread can read ActiveDriver.
                     this.OnDriverChanged(this, EventArgs.Empty);
                     return (T)this.activeDriver;
                 }
@@ -94,11 +93,15 @@ namespace BMS.Logic.Services
 
         void IDriver.Close()
         {
-            this.ActiveDriver.Close();
-            // Closing the remote link always drops back to the serial driver.
+            // Closing the remote link always drops back to the serial driver, and ChangeTo closes
+            // it.
             if (this.IsRemoteDriveActive)
             {
                 this.ChangeTo<ISerialDriver>();
+            }
+            else
+            {
+                this.ActiveDriver.Close();
             }
         }
 

@@ -89,6 +89,10 @@ namespace BMS.Logic.Services
                             closedCounter++;
                             checkState = closedCounter >= 3;
                         }
+                        else
+                        {
+                            closedCounter = 0;
+                        }
 
                         if (checkState && connectionState != this.isOpen)
                         {
@@ -123,9 +127,9 @@ namespace BMS.Logic.Services
 
                 // Linked to the watchdog token, so Close also stops a pending Read. Open must be
                 // called first, otherwise cancellationTokenSource is null.
-                var internalCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(this.cancellationTokenSource.Token);
+                using var internalCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(this.cancellationTokenSource.Token);
                 var token = internalCancellationTokenSource.Token;
-                var mre = new ManualResetEvent(false);
+                using var mre = new ManualResetEvent(false);
                 var readingTask = Task.Run(async () =>
                 {
                     while (!token.IsCancellationRequested)

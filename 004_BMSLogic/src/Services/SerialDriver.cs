@@ -47,11 +47,14 @@ namespace BMS.Logic.Services
         {
             try
             {
-                // A new SerialPort is made on every Open; the earlier instance is not closed here.
+                // A new SerialPort is made on every Open; the earlier instance is closed first.
+                this.serialPort?.Close();
                 this.serialPort = new SerialPort()
                 {
                     PortName = port,
-                    BaudRate = baudRate
+                    BaudRate = baudRate,
+                    // Latin-1 maps every byte 0-255 to the char with the same code both ways.
+                    Encoding = System.Text.Encoding.Latin1
                 };
                 this.serialPort.Open();
                 // Stops any earlier polling task before the new one starts.

@@ -49,6 +49,31 @@ namespace BMS.Tests.Device
             Assert.Equal(DeviceState.NONE, (await proxy.PingAsync()).DeviceState);
         }
 
+        private sealed class ErrorCount : Microsoft.Extensions.Logging.ILogger<TcpServerCom>
+        {
+            public int Errors;
+
+            public IDisposable BeginScope<TState>(TState state) => null;
+
+            public bool IsEnabled(Microsoft.Extensions.Logging.LogLevel logLevel) => true;
+
+            public void Log<TState>(Microsoft.Extensions.Logging.LogLevel logLevel, Microsoft.Extensions.Logging.EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+            {
+                if (logLevel == Microsoft.Extensions.Logging.LogLevel.Error) Interlocked.Increment(ref Errors);
+            }
+        }
+
+        [Fact]
+        public async Task AServerClosedWithItsTokenStillLiveStopsAccepting()
+        {
+            var log = new ErrorCount();
+            var server = new TcpServerCom(log, new ServiceCollection().BuildServiceProvider());
+            await server.OpenAsync();
+            await server.CloseAsync();
+            await Task.Delay(300);
+            Assert.InRange(log.Errors, 0, 1);
+        }
+
         [Fact]
         public async Task AReplyThatNeverComesTimesOut()
         {

@@ -130,14 +130,19 @@ namespace BMS.Tests.Program
             remote.PageIndex = 0;
             Wait.Until(() => remote.Items.Count == 1);
             remote.SelectedItem = remote.Items.Single();
-            Assert.Equal("SN-07", program.Get<DriverStoreViewModel>().SelectedDeviceId);
+            var panel = program.Get<DriverStoreViewModel>();
+            Assert.Equal("SN-07", panel.SelectedDeviceId);
+            var serialActive = new List<bool>();
+            panel.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(panel.IsSerialDriverActive)) serialActive.Add(panel.IsSerialDriverActive); };
             remote.ConnectCommand.Run();
-            Assert.Equal(ToastTypes.Success, program.Toaster.Next().Type);
+            var toast = program.Toaster.Next();
+            Assert.True(toast.Type == ToastTypes.Success, toast.Message);
+            Assert.Equal(new[] { false }, serialActive);
             var realtime = (RealtimeMonitoringViewModel)((MainViewModel)program.Main).RealtimeMonitoringViewModel;
             Wait.Until(() => realtime.SelectedPackData?.CellVoltage1 > 0, 30000);
             Assert.Equal("BMS-STANDIN-1.0", realtime.SoftwareVersion);
             Assert.True(backend.Backend.Batteries.ContainsKey("SN-07"));
-            program.Get<DriverStoreViewModel>().CloseCommand.Run();
+            panel.CloseCommand.Run();
             Wait.Until(() => !backend.Backend.Connected["SN-07"]);
         }
 
