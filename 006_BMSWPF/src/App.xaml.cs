@@ -136,7 +136,7 @@ namespace BMS.WPF
             }
             else
             {
-                logger.LogError(ue.ToString());
+                logger?.LogError(ue.ToString());
 
                 MessageBox.Show($"{ue}", "Unhandled Exception", MessageBoxButton.OK, MessageBoxImage.Error);
                 Current.Shutdown();

@@ -99,7 +99,8 @@ namespace Ixledex.Abstractions
                 return null;
             }
 
-            return arg?.ToString();
+            // A format specifier such as a number or date pattern is applied with this provider.
+            return (arg as IFormattable)?.ToString(format, this) ?? arg?.ToString();
         }
     }
 

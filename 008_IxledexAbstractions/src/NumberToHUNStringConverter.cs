@@ -26,7 +26,7 @@ namespace Ixledex.Abstractions
             {
                 // Above 2000 the groups are hyphen-joined, e.g. 2001 gives "kétezer-egy"-style
                 // output while 1999 stays one word.
-                if (money > 2000)
+                if (Math.Abs(money) > 2000)
                 {
                     sep = "-";
                 }

@@ -94,6 +94,8 @@ namespace Ixledex.Resource.Model {
           }
           else {
             street += parts[i - 1] + " ";
+            // Without a house number the last token is the street kind.
+            if (i == parts.Count - 1) streetKind = parts[i];
           }
         }
       }

@@ -36,14 +36,14 @@ namespace Ixledex.Resource.Model
         {
             // Intervals are sorted by From as strings. This matches time order only because
             // HoursPattern forces two-digit hours and minutes.
-            return $"{Day},{string.Join(";", Values?.OrderBy(v => v.From).Select(v => v.ToString()))}";
+            return $"{Day},{string.Join(";", Values?.OrderBy(v => v.From).Select(v => v.ToString()) ?? Enumerable.Empty<string>())}";
         }
         
         public string ToStringFormat()
         {
             // Space-joined intervals without the day name, the same shape that FromStringFormat
             // reads.
-            return $"{string.Join(" ", Values?.OrderBy(v => v.From).Select(v => v.ToString()))}";
+            return $"{string.Join(" ", Values?.OrderBy(v => v.From).Select(v => v.ToString()) ?? Enumerable.Empty<string>())}";
         }
 
         public static OpenDay FromStringFormat(Days day, string format)
@@ -55,7 +55,8 @@ namespace Ixledex.Resource.Model
 
             var openDay = new OpenDay {Day = day, Values = new List<OpenDayValue>()};
 
-            foreach (var dayValue in format.Split(" "))
+            // Ranges are split on either separator that HoursPattern allows.
+            foreach (var dayValue in format.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var times = dayValue.Split('-');
                 // Each range holds a dash, because the pattern requires one, so times[0] and
@@ -137,8 +138,8 @@ namespace Ixledex.Resource.Model
 
         public override string ToString()
         {
-            var result = $"{string.Join(";", Days?.OrderBy(d => d.Day).Select(d => d.ToString()))}";
-            result += $"except:{string.Join(";", Except?.OrderBy(d => d.ToString()).Select(d => d.ToString()))}";
+            var result = $"{string.Join(";", Days?.OrderBy(d => d.Day).Select(d => d.ToString()) ?? Enumerable.Empty<string>())}";
+            result += $"except:{string.Join(";", Except?.OrderBy(d => d.ToString()).Select(d => d.ToString()) ?? Enumerable.Empty<string>())}";
             
             return result;
         }
@@ -149,9 +150,10 @@ namespace Ixledex.Resource.Model
         /// </summary>
         public bool IsOpen(DateTimeOffset date)
         {
-            var dayOfWeek = date.DayOfWeek;
+            // Weekday, time and day of year are all taken in local time.
+            var dayOfWeek = date.ToLocalTime().DayOfWeek;
             var time = date.ToLocalTime().TimeOfDay;
-            var day = date.DayOfYear;
+            var day = date.ToLocalTime().DayOfYear;
 
             // Plus is checked first, so an extra day opens the premise regardless of weekly hours
             // and Except. Matching compares DayOfYear only, so the year plays no part.

@@ -59,7 +59,8 @@ namespace Ixledex.Resource.Model
             };
 
             // Update value
-            if (propertyInfo.GetSetMethod() != null && updateValues != null && updateValues.TryGetValue(resource.Key, out var newValue))
+            // A missing object (no child was created for it) has nothing to write to.
+            if (value != null && propertyInfo.GetSetMethod() != null && updateValues != null && updateValues.TryGetValue(resource.Key, out var newValue))
             {
                 // Writes to the object passed in, so the update changes the caller's instance.
                 propertyInfo.SetValue(value, newValue);

@@ -74,6 +74,13 @@ namespace Ixledex.Validation
           // the next.
           results.Clear();
 
+          // A null item has nothing to validate.
+          if (item == null)
+          {
+            index++;
+            continue;
+          }
+
           var context = new ValidationContext(item, null, null)
           {
             MemberName = validationContext.MemberName,

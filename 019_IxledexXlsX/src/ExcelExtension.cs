@@ -34,7 +34,8 @@ public class ExcelExtension : IDisposable
             var sharedStrings = workbookPart.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().ToList();
             foreach (Sheet worksheet in workbookPart.Workbook.Sheets)
             {
-                WorksheetPart worksheetPart = (WorksheetPart)workbookPart.GetPartById(worksheet.Id);
+                // A chart sheet has no rows, so only worksheets are listed.
+                if (!(workbookPart.GetPartById(worksheet.Id) is WorksheetPart worksheetPart)) continue;
                 // A sheet with no rows still yields one entry, with null headers and a count of
                 // zero.
                 foreach (var sheetData in worksheetPart.Worksheet.Elements<SheetData>())
@@ -50,7 +51,7 @@ public class ExcelExtension : IDisposable
                             // Non-shared cells give their raw stored text; a cell without a value
                             // gives null.
                             var text = c.DataType != null && c.DataType == CellValues.SharedString
-                                    ? sharedStrings.ElementAt(int.Parse(c.CellValue.InnerText)).Text.Text
+                                    ? sharedStrings.ElementAt(int.Parse(c.CellValue.InnerText)).InnerText
                                     : c.CellValue?.InnerText;
 
                             header.Add(text?.Trim());

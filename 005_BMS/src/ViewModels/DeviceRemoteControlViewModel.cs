@@ -260,10 +260,9 @@ namespace BMS.ViewModels
             {
                 return;
             }
-            // Only one search runs at a time. A caller that cannot enter within 10 ms drops its
-            // request rather than queueing, so a page or text change made during a running search
-            // is not re-run by this call.
-            if (!await this.searchSemaphore.WaitAsync(TimeSpan.FromMilliseconds(10), token))
+            // Only one search runs at a time. A caller waits for a running search to end, so a
+            // page or text change made meanwhile is searched with the values current by then.
+            if (!await this.searchSemaphore.WaitAsync(Timeout.InfiniteTimeSpan, token))
             {
                 return;
             }

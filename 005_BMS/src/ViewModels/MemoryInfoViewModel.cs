@@ -271,13 +271,13 @@ namespace BMS.ViewModels
             // Returns without writing anything when the dialog is cancelled; the dialog may
             // replace the file name with the chosen path.
             if (!toasterHandler.SaveFileDialog("Excel file (*.xlsx)|*.xlsx", ref filename)) return;
+            // Copies the rows on the calling thread, before the asynchronous write, so the export
+            // works from a fixed set even if a read is adding rows meanwhile.
+            List<PackInformationModel> items = new List<PackInformationModel>(Items);
             Task.Run(async () =>
             {
                 try
                 {
-                    // Copies the rows before the asynchronous write so the export works from a
-                    // fixed set even if a read is adding rows meanwhile.
-                    List<PackInformationModel> items = new List<PackInformationModel>(Items);
                     // The export uses the same columns as the table, so headers and order in the
                     // file match the view.
                     FileResponse content = await new XlsxPackInfoWriter(Columns).WriteAsync(items);

@@ -152,15 +152,13 @@ namespace BMS.ViewModels
             // Writing runs in the background and any failure, including a locked or unwritable
             // path, ends in the catch, so the command handler never throws; success and failure
             // are reported only through a toast.
+            // Copies the rows on the calling thread, so readings added or a clear posted while
+            // the sheet is written do not change what is saved.
+            var items = new List<PackInformationModel>(Items);
             Task.Run(async () =>
                      {
                          try
                              {
-                                 // Copies the rows before the await, so readings added or a clear
-                                 // posted while the sheet is written do not change what is saved.
-                                 // The copy itself runs off the UI thread and can still meet a
-                                 // concurrent change.
-                                 var items = new List<PackInformationModel>(Items);
                                  var writer = new XlsxPackInfoWriter(Columns);
                                  var response = await writer.WriteAsync(items);
                                  await File.WriteAllBytesAsync(filename, response.Content);
@@ -212,8 +210,12 @@ namespace BMS.ViewModels
             }
 
             // The member expression prints as "receiver.Name"; everything after the first dot is
-            // kept. For () => this.Count that gives "Count", but a nested path like () => a.B.C
-            // gives "B.C".
+            // kept, so a lambda parameter path like a => a.B.C gives "B.C". Any other receiver,
+            // such as this or a captured variable, prints with its type name, so only the
+            // member name is taken: () => this.Count gives "Count".
+            var receiver = mbody.Expression;
+            while (receiver is MemberExpression inner) receiver = inner.Expression;
+            if (!(receiver is ParameterExpression)) return mbody.Member.Name;
             var propertyName = mbody.ToString();
             return propertyName.Substring(propertyName.IndexOf('.') + 1);
         }

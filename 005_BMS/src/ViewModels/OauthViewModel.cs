@@ -122,7 +122,7 @@ namespace BMS.ViewModels
                     {
                         // Multiple errors are joined with carriage returns, one "Code Description"
                         // per line.
-                        throw new Exception(string.Join('\r', result.Errors?.Select(e => e.Code + " " + e.Description)));
+                        throw new Exception(string.Join('\r', result.Errors?.Select(e => e.Code + " " + e.Description) ?? Enumerable.Empty<string>()));
                     }
                 }
             }

@@ -107,7 +107,7 @@ namespace BMS.ViewModels
             // Sets up the conversion first so that Minimum and Maximum hold the parsed bounds
             // instead of the raw strings.
             SetupConversion();
-            return string.Format(ResourceHelper.GetResourceSafe("The field {0} must be between {1} and {2}."), name, Minimum, Maximum);
+            return string.Format(ErrorMessageString, name, Minimum, Maximum);
         }
 
         public override bool RequiresValidationContext

@@ -62,6 +62,14 @@ namespace BMS.Tests.Libraries
                 new ColumnSettings<Row, double>("Value", (r, v) => r.Value = v),
             })).ToList();
             Assert.Equal(new[] { "1 x 2.5", "2 y -1" }, read.Select(r => FormattableString.Invariant($"{r.Id} {r.Name} {r.Value}")));
+
+            using var rich = new ExcelExtension();
+            var text = rich.AddSheet("Rich").Cell(1, 1).RichText;
+            text.AddText("Na").SetBold();
+            text.AddText("me");
+            using var saved = new MemoryStream();
+            rich.Workbook.SaveAs(saved);
+            Assert.Equal(new[] { "Name" }, ExcelExtension.Read(saved.ToArray()).Single().HeaderNames);
         }
 
         [Fact]

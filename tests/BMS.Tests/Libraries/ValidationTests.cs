@@ -27,10 +27,10 @@ namespace BMS.Tests.Libraries
             var order = new Order
             {
                 Main = new Line(),
-                Lines = new List<Line> { new Line { Name = "ok" }, new Line() }
+                Lines = new List<Line> { new Line { Name = "ok" }, null, new Line() }
             };
             var e = Assert.Throws<ValidationException>(() => ValidationHelper.Validate(order));
-            Assert.Equal(new[] { "Main.Name", "Lines[1].Name" }, e.Errors.Select(r => r.Field).ToArray());
+            Assert.Equal(new[] { "Main.Name", "Lines[2].Name" }, e.Errors.Select(r => r.Field).ToArray());
         }
 
         [Fact]

@@ -124,6 +124,17 @@ namespace BMS.Tests.Program
             Assert.Equal((21, 25), (remote.From, remote.To));
             Assert.False(remote.NextPageCommand.Can());
             Assert.False(remote.LastPageCommand.Can());
+            var shown = new System.Threading.ManualResetEventSlim();
+            remote.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(remote.Items) && remote.SearchText == "SN-0")
+                {
+                    shown.Set();
+                    System.Threading.Thread.Sleep(1500);
+                }
+            };
+            remote.SearchText = "SN-0";
+            Assert.True(shown.Wait(5000));
             remote.SearchText = "SN-07";
             Wait.Until(() => remote.TotalCount == 1);
 

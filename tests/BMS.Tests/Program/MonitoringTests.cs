@@ -88,6 +88,7 @@ namespace BMS.Tests.Program
                 multi.Add(new PackInformationModel());
             }
             Assert.Single(multi.Items);
+            Assert.Equal(nameof(multi.Items), NotifyPropertyChangeHelper.GetPropertyName(() => multi.Items));
         }
 
         [Fact]

@@ -140,6 +140,15 @@ namespace BMS.Tests.Program
             Assert.Equal("No such text", ResourceHelper.GetResourceSafe(resources, "No such text"));
             ResourceHelper.ActiveCulture = CultureInfo.GetCultureInfo("de-DE");
             Assert.Equal("Open", ResourceHelper.GetResourceSafe(resources, "Open"));
+
+            var file = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy("language.xlsx", file, true);
+            var reloading = new XlsxResourceManager(file);
+            System.IO.File.Delete(file);
+            Assert.ThrowsAny<System.IO.IOException>(() => reloading.GetString("Open", CultureInfo.GetCultureInfo("hu-HU")));
+            System.IO.File.Copy("language.xlsx", file);
+            Assert.Equal("Megnyitás", reloading.GetString("Open", CultureInfo.GetCultureInfo("hu-HU")));
+            System.IO.File.Delete(file);
         }
     }
 }

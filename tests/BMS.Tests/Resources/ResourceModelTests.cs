@@ -54,6 +54,12 @@ namespace BMS.Tests.Resources
             var infos = ResourceObjectHelper.Resources(NewCompany(), new HashSet<string> { "Company.Fields.Name", "Company.Addresses.Default" });
             Assert.Equal(new[] { "Company.Addresses.Default", "Company.Fields.Name" }, infos.Select(i => i.Key).OrderBy(k => k));
             Assert.Equal("Acme", infos.Single(i => i.Key == "Company.Fields.Name").ObjectValue);
+
+            var company = NewCompany();
+            company.Settings = null;
+            var updated = IResourceObject<Company>.ResourceInfos(company, null, new Dictionary<string, object> { ["Company.Settings.SimplePay.Merchant"] = null, ["Company.Fields.Name"] = "New" });
+            Assert.Null(updated.Single(i => i.Key == "Company.Settings.SimplePay.Merchant").NewValue);
+            Assert.Equal(("New", null), (company.Fields.Name, company.Settings));
         }
 
         [Fact]
@@ -107,6 +113,19 @@ namespace BMS.Tests.Resources
             Assert.Equal("Monday InvalidIntervall 12:00-08:00!", Error(Day(Days.Monday, ("12:00", "08:00"))));
             Assert.Equal("TooManyDays: Friday!", Error(Day(Days.Friday, ("08:00", "12:00")), Day(Days.Friday, ("13:00", "14:00"))));
             Assert.Equal("Tuesday ValuesMissing!", Error(Day(Days.Tuesday)));
+        }
+
+        [Fact]
+        public void OpeningHoursTextAndTime()
+        {
+            var monday = OpenDay.FromStringFormat(Days.Monday, "08:00-12:00,13:00-17:00");
+            Assert.Equal("08:00-12:00 13:00-17:00", monday.ToStringFormat());
+            Assert.Equal("08:00-12:00", OpenDay.FromStringFormat(Days.Monday, " 08:00-12:00").ToStringFormat());
+            Assert.Equal("Monday,except:", new OpenHours { Days = new List<OpenDay> { new OpenDay { Day = Days.Monday } } }.ToString());
+
+            var hours = new OpenHours { Days = new List<OpenDay> { Day(Days.Monday, ("20:00", "23:00")), Day(Days.Tuesday, ("08:00", "17:00")) } };
+            var local = new System.DateTimeOffset(new System.DateTime(2024, 1, 1, 22, 30, 0, System.DateTimeKind.Local));
+            Assert.True(hours.IsOpen(local.ToOffset(local.Offset + System.TimeSpan.FromHours(2))));
         }
 
         [Fact]

@@ -147,7 +147,9 @@ namespace BMS.MVVM.ViewModels
             if (resourceSets != null)
                 return;
 
-            resourceSets = new Dictionary<string, XlsxResourceSet>();
+            // Filled locally and kept only once the file has been read, so a failed load is
+            // tried again on the next lookup.
+            var sets = new Dictionary<string, XlsxResourceSet>();
 
             var headerDict = new Dictionary<string, Dictionary<string, string>>();
 
@@ -190,9 +192,11 @@ namespace BMS.MVVM.ViewModels
 
                 foreach (var pair in headerDict)
                 {
-                    resourceSets.Add(pair.Key, new XlsxResourceSet(pair.Key, pair.Value));
+                    sets.Add(pair.Key, new XlsxResourceSet(pair.Key, pair.Value));
                 }
             }
+
+            resourceSets = sets;
         }
     }
 }
