@@ -183,6 +183,7 @@ namespace BMS.Tests.Program
             Assert.Equal("3/3", update.ProgressText);
 
             battery.Battery.RefuseChunk = 1;
+            Wait.Until(() => update.UpdateCommand.Can());
             update.UpdateCommand.Run();
             toast = program.Toaster.Next();
             Assert.Equal((ToastTypes.Error, "Operation or write error"), (toast.Type, toast.Message));
