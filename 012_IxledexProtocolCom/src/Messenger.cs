@@ -87,7 +87,7 @@ namespace Ixledex.Protocol.Com
             await streamWriteSemaphore.WaitAsync();
             try
             {
-                if (readerCancellationTokenSource?.IsCancellationRequested == false)
+                if (readerCancellationTokenSource != null)
                 {
                     return;
                 }
@@ -543,17 +543,7 @@ namespace Ixledex.Protocol.Com
                                     this.messenger.Logger.LogDebug($"end byte arrived: {messageStream.Count}");
                                     if (!await ProcessHeartBeatAsync(messageStream))
                                     {
-                                        Message message = null;
-                                        try
-                                        {
-                                            message = ProcessMessage(messageStream);
-                                        }
-                                        catch (Exception e)
-                                        {
-                                            // A malformed frame is dropped; the frames after it
-                                            // in the buffer are still read.
-                                            this.messenger.Logger.LogError(e.ToString());
-                                        }
+                                        Message message = ProcessMessage(messageStream);
                                         if (message != null)
                                         {
                                             await messageQueueSemaphore.WaitAsync(cancellationToken);

@@ -207,16 +207,7 @@ namespace Ixledex.Protocol.Com
                 Messenger = messenger
             });
             
-            try
-            {
-                await messenger.StartAsync(stream, 5);
-            }
-            catch
-            {
-                // The client is closed, as after a failed handshake, since no sweep will see it.
-                client.Dispose();
-                throw;
-            }
+            await messenger.StartAsync(stream, 5);
             
             // Heartbeat settings are set only after StartAsync completes.
             messenger.HeartBeatInterval = this.HeartBeatInterval;
