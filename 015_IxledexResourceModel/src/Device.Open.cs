@@ -151,9 +151,10 @@ namespace Ixledex.Resource.Model
         public bool IsOpen(DateTimeOffset date)
         {
             // Weekday, time and day of year are all taken in local time.
-            var dayOfWeek = date.ToLocalTime().DayOfWeek;
-            var time = date.ToLocalTime().TimeOfDay;
-            var day = date.ToLocalTime().DayOfYear;
+            date = date.ToLocalTime();
+            var dayOfWeek = date.DayOfWeek;
+            var time = date.TimeOfDay;
+            var day = date.DayOfYear;
 
             // Plus is checked first, so an extra day opens the premise regardless of weekly hours
             // and Except. Matching compares DayOfYear only, so the year plays no part.
