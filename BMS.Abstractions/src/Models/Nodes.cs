@@ -5,7 +5,7 @@ namespace BMS.Abstractions.Models
     /// <summary>
     /// One event of a pack, grouped by State in DataNode.EventDatas.
     /// </summary>
-    public class EventNode2
+    public class PackEventNode
     {
         [JsonPropertyName("state")]
         public EventState State { get; set; }

@@ -19,7 +19,7 @@ namespace BMS.Abstractions.Models
         public ICollection<StateNode> States { get; set; }
 
         [JsonPropertyName("events")]
-        public ICollection<EventNode2> Events { get; set; }
+        public ICollection<PackEventNode> Events { get; set; }
 
         [JsonPropertyName("parameterDatas")]
         public Dictionary<string, object> ParameterDatas { get; set; }
