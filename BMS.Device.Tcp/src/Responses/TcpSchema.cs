@@ -121,10 +121,10 @@ namespace BMS.Device.Tcp.Requests {
         [XmlIgnore]
         public System.DateTimeOffset DateTime {
             get {
-                return (System.DateTimeOffset)this.DateTimeXml;
+                return this.DateTimeXml;
             }
             set {
-                this.DateTimeXml = (XmlDateTime)value;
+                this.DateTimeXml = value;
             }
         }
 

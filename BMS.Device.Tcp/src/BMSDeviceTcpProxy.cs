@@ -98,9 +98,9 @@ namespace BMS.Device.Tcp
 
         protected override async Task<T> SendMessageAsync<T>(ITcuRequest request, int? timeOut = null, CancellationToken cancellationToken = default)
         {
-            var probeRequest = GetRequest(request);
+            var requestXml = GetRequest(request);
 
-            var response = await Messenger.SendMessageAndWaitForResponseAsync(probeRequest, timeOut ?? TimeOut, cancellationToken);
+            var response = await Messenger.SendMessageAndWaitForResponseAsync(requestXml, timeOut ?? TimeOut, cancellationToken);
 
             return GetResponse<T>(response.MessageId, response.Message);
         }

@@ -12,7 +12,7 @@ namespace BMS.Device.Tcp.Types
         /// <summary>
         /// Basic constructor
         /// </summary>
-        public XmlString(): this((string)null) { }
+        public XmlString(): this(null) { }
 
         /// <summary>
         /// Data
