@@ -432,7 +432,7 @@ namespace BMS.ViewModels
             {
                 // Sends the inverse of the last read state, which toggles the circuit for the
                 // shown pack.
-                batteryService.ChargeMOFSETControl(Address, !SelectedPackData.ChargingOn);
+                batteryService.ChargeMOSFETControl(Address, !SelectedPackData.ChargingOn);
             });
         }
 
@@ -440,7 +440,7 @@ namespace BMS.ViewModels
         {
             MethodExecute(GetResourceSafe("DSG Circuit"), GetResourceSafe("set"), () =>
             {
-                batteryService.DischargeMOFSETControl(Address, !SelectedPackData.DischargingOn);
+                batteryService.DischargeMOSFETControl(Address, !SelectedPackData.DischargingOn);
             });
         }
 

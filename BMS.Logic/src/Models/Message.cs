@@ -553,8 +553,8 @@ namespace BMS.Logic.Models
         {
             // An offset of 5 adds up everything between SOI and the checksum field, which matches
             // the range used when the frame was built.
-            var _calcSum = CalcCHKSUM(_datas, 5);
-            return _calcSum == GetCHKSUM(_datas);
+            var calcSum = CalcCHKSUM(_datas, 5);
+            return calcSum == GetCHKSUM(_datas);
         }
 
         #endregion

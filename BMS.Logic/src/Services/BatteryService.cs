@@ -107,10 +107,10 @@ namespace BMS.Logic.Services
         /// Command 0x9A switches the charge MOSFET and 0x9B the discharge one; the same single
         /// boolean payload encodes on or off.
         /// </summary>
-        IndicationStatus IBatteryService.ChargeMOFSETControl(byte _address, bool _turnOn)
+        IndicationStatus IBatteryService.ChargeMOSFETControl(byte _address, bool _turnOn)
             => SendAndWaitForResponse<IndicationStatus>(_address, 0x9A, BatteryWriter.AddBool(BatteryWriter.Create(), _turnOn));
 
-        IndicationStatus IBatteryService.DischargeMOFSETControl(byte _address, bool _turnOn)
+        IndicationStatus IBatteryService.DischargeMOSFETControl(byte _address, bool _turnOn)
             => SendAndWaitForResponse<IndicationStatus>(_address, 0x9B, BatteryWriter.AddBool(BatteryWriter.Create(), _turnOn));
 
         EmptyResponse IBatteryService.Shutdown(byte _address)

@@ -46,7 +46,7 @@ namespace BMS.Logic.Interfaces
         /// <param name="_address">The adr.</param>
         /// <param name="_turnOn">if set to <c>true</c> [turn on].</param>
         /// <returns></returns>
-        IndicationStatus ChargeMOFSETControl(byte _address, bool _turnOn);
+        IndicationStatus ChargeMOSFETControl(byte _address, bool _turnOn);
 
         /// <summary>
         /// Discharges the MOFSET control.
@@ -54,7 +54,7 @@ namespace BMS.Logic.Interfaces
         /// <param name="_address">The adr.</param>
         /// <param name="_turnOn">if set to <c>true</c> [turn on].</param>
         /// <returns></returns>
-        IndicationStatus DischargeMOFSETControl(byte _address, bool _turnOn);
+        IndicationStatus DischargeMOSFETControl(byte _address, bool _turnOn);
 
         /// <summary>
         /// Shutdowns the specified battery adr.

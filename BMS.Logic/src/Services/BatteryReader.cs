@@ -129,13 +129,13 @@ namespace BMS.Logic.Services
         {
             // The year byte is an offset from 2000 and covers 2000 to 2255; an invalid month or
             // day makes the DateTime constructor throw.
-            int yearCout = 2000 + BatteryReader.ReadByte(queue);
-            int month = (int)BatteryReader.ReadByte(queue);
-            int day = (int)BatteryReader.ReadByte(queue);
-            int hour = (int)BatteryReader.ReadByte(queue);
-            int minute = (int)BatteryReader.ReadByte(queue);
-            int second = (int)BatteryReader.ReadByte(queue);
-            return new DateTime(yearCout, month, day, hour, minute, second);
+            int year = 2000 + BatteryReader.ReadByte(queue);
+            int month = BatteryReader.ReadByte(queue);
+            int day = BatteryReader.ReadByte(queue);
+            int hour = BatteryReader.ReadByte(queue);
+            int minute = BatteryReader.ReadByte(queue);
+            int second = BatteryReader.ReadByte(queue);
+            return new DateTime(year, month, day, hour, minute, second);
         }
     }
 }
