@@ -58,17 +58,9 @@ namespace BMS.ViewModels
         public static bool IsValid(object obj, object value, string propertyName, out IList<ValidationResult> validationResults)
         {
             validationResults = new List<ValidationResult>();
-            PropertyDescriptor property;
-            try
-            {
-                // An indexer lookup on a null object throws; the exception reaches the caller
-                // unchanged.
-                property = TypeDescriptor.GetProperties(obj)[propertyName];
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // An indexer lookup on a null object throws; the exception reaches the caller
+            // unchanged.
+            var property = TypeDescriptor.GetProperties(obj)[propertyName];
             if(property == null) return true;
             return IsValid(obj, value, property, validationResults);
         }
@@ -164,14 +156,14 @@ namespace BMS.ViewModels
         public static string GetDisplayNameForProperty(Type containerType, string propertyName)
         {
             // Case-insensitive search, unlike GetPropertyValue.
-            var propertyDesriptor = GetTypeDescriptor(containerType).GetProperties().Find(propertyName, true);
-            if(propertyDesriptor == null)
+            var propertyDescriptor = GetTypeDescriptor(containerType).GetProperties().Find(propertyName, true);
+            if(propertyDescriptor == null)
             {
                 throw new ArgumentException(
                     string.Format(ResourceHelper.GetResourceSafe("Property not found: {0}.{1}"), containerType.FullName, propertyName));
             }
 
-            var attributes = propertyDesriptor.Attributes.Cast<Attribute>();
+            var attributes = propertyDescriptor.Attributes.Cast<Attribute>();
             var fieldIdAttribute = attributes.OfType<FieldIdAttribute>().FirstOrDefault();
             if (fieldIdAttribute != null)
                 return ResourceHelper.GetResourceSafe(fieldIdAttribute.Id);
@@ -192,14 +184,14 @@ namespace BMS.ViewModels
         /// </summary>
         public static string GetFieldIdValue(Type containerType, string propertyName)
         {
-            var propertyDesriptor = GetTypeDescriptor(containerType).GetProperties().Find(propertyName, true);
-            if (propertyDesriptor == null)
+            var propertyDescriptor = GetTypeDescriptor(containerType).GetProperties().Find(propertyName, true);
+            if (propertyDescriptor == null)
             {
                 throw new ArgumentException(
                     string.Format(ResourceHelper.GetResourceSafe("Property not found: {0}.{1}"), containerType.FullName, propertyName));
             }
 
-            var attributes = propertyDesriptor.Attributes.Cast<Attribute>();
+            var attributes = propertyDescriptor.Attributes.Cast<Attribute>();
             var fieldIdAttribute = attributes.OfType<FieldIdAttribute>().FirstOrDefault();
             return fieldIdAttribute?.Id ?? propertyName;
         }
