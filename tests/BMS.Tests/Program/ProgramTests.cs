@@ -25,7 +25,7 @@ namespace BMS.Tests.Program
                 root = System.IO.Path.GetDirectoryName(root);
             }
             var shipped = new ConfigurationBuilder()
-                .AddJsonFile(System.IO.Path.Combine(root, "006_BMSWPF", "appsettings.json")).Build()
+                .AddJsonFile(System.IO.Path.Combine(root, "BMS.WPF", "appsettings.json")).Build()
                 .AsEnumerable().Where(p => p.Value != null).ToDictionary(p => p.Key, p => p.Value);
             var program = new ProgramFixture(shipped);
             var main = (MainViewModel)program.Main;
