@@ -99,7 +99,7 @@ namespace Ixledex.Abstractions
                         ctr = str.Length - len + 1;
                         // Positions 1, 4, 7 are unit digits of a three-digit group (units,
                         // thousands, millions).
-                        if (Decimal.Remainder(ctr - 1, (decimal)3) == Decimal.Zero)
+                        if (Decimal.Remainder(ctr - 1, 3) == Decimal.Zero)
                         {
                             // Start of the current group; for a short leading group ofs goes
                             // negative and is clamped, taking only the remaining digits, e.g.
@@ -120,12 +120,12 @@ namespace Ixledex.Abstractions
                             }
                         }
                         //'tízesek
-                        if (Decimal.Remainder(ctr + 1, (decimal)3) == Decimal.Zero)
+                        if (Decimal.Remainder(ctr + 1, 3) == Decimal.Zero)
                         {
                             AddNum(Tens(str, len - 1), money);
                         }
                         //'százasok
-                        if (Decimal.Remainder(ctr, (decimal)3) == Decimal.Zero && Ones(str, len) != "")
+                        if (Decimal.Remainder(ctr, 3) == Decimal.Zero && Ones(str, len) != "")
                         {
                             AddNum(Ones(str, len).Replace("kettő", "két") + "száz", money);
                         }
