@@ -23,6 +23,6 @@ namespace Ixledex.Device.Service.Interfaces
         /// Получает или задает сертификат в кодировке X.509 DER в Base64, сконвертированный из формата PEM.
         /// </summary>
         [JsonPropertyName("certDer")]
-        public string CertPem { get; set; }
+        public string CertDer { get; set; }
     }
 }
