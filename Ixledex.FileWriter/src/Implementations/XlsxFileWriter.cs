@@ -30,7 +30,7 @@ namespace Ixledex.FileWriter.Implementations
             Settings = settings;
         }
 
-        public override string FileExtension => ".xlsx";
+        public override string FileExtension => XlsxFileWriterSettings.FileExtension;
 
         public XlsxFileWriterSettings Settings { get; }
         
