@@ -256,9 +256,9 @@ namespace Ixledex.Protocol.Com
         private void RemoveOldPendingRequests(int messageId)
         {
             var messagesForRemove = pendingRequests.Values.Where(i => i.Request.Counter < messageId - 10).Select(i => i.Request.Counter).ToList();
-            foreach (int messag in messagesForRemove)
+            foreach (int pendingId in messagesForRemove)
             {
-                pendingRequests.TryRemove(messag, out RequestResponsePair result);
+                pendingRequests.TryRemove(pendingId, out RequestResponsePair result);
             }
         }
 
@@ -410,7 +410,7 @@ namespace Ixledex.Protocol.Com
         private DateTimeOffset? lastMessageDate;
         private TimeSpan? idleTimeout;
 
-        internal async Task HearBeatAsync(MessageType messageType)
+        internal async Task HeartBeatArrivedAsync(MessageType messageType)
         {
             if (messageType == MessageType.Request)
             {
@@ -626,7 +626,7 @@ namespace Ixledex.Protocol.Com
         {
             if (IsHeartBeat(messageData, out MessageType messageType))
             {
-                await this.messenger.HearBeatAsync(messageType);
+                await this.messenger.HeartBeatArrivedAsync(messageType);
                 return true;
             }
             return false;
