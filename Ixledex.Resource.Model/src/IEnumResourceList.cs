@@ -54,8 +54,8 @@ namespace Ixledex.Resource.Model
                     }
                     else if (newObjectValue == null)
                     {
-                        var item1 = typedValue.Get(i);
-                        if (item1 != null) typedValue.Remove(item1);
+                        var existingItem = typedValue.Get(i);
+                        if (existingItem != null) typedValue.Remove(existingItem);
                     }
                 }
                 else
@@ -75,9 +75,9 @@ namespace Ixledex.Resource.Model
         {
             if (value == null) return default(T);
 
-            var obj = value as IEnumResourceList<T, TEnum>;
-            if (obj == null) return default(T);
-            return obj.Get(e);
+            var list = value as IEnumResourceList<T, TEnum>;
+            if (list == null) return default(T);
+            return list.Get(e);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace Ixledex.Resource.Model
                     var isSecret = prop.GetCustomAttribute<SecretAttribute>() != null;
                     // Authorized secrets are masked instead of shown. A setter is needed, and the
                     // property must be of type string or setting it fails.
-                    if (isSecret && prop.GetSetMethod() != null) prop.SetValue(source, "******");
+                    if (isSecret && prop.GetSetMethod() != null) prop.SetValue(source, SecretAttribute.SecretValue);
                 }
             }
         }
@@ -99,9 +99,9 @@ namespace Ixledex.Resource.Model
             if (source == null) throw new ArgumentNullException(nameof(source));
             if (newValue == null) return;
             if (authorizedResources == null) throw new ArgumentNullException(nameof(authorizedResources));
-            var si = newValue as T;
-            if (si == null) throw new ArgumentException(string.Format("Invalid type excepted: {0} current: {1}", typeof(T), newValue.GetType()));
-            ((IResourceObject)si).Filter(authorizedResources);
+            var typedNewValue = newValue as T;
+            if (typedNewValue == null) throw new ArgumentException(string.Format("Invalid type excepted: {0} current: {1}", typeof(T), newValue.GetType()));
+            ((IResourceObject)typedNewValue).Filter(authorizedResources);
             HashSet<string> authResources = new HashSet<string>(authorizedResources);
             if (source.VisibleResources() != null)
                 authResources.AddRange(source.VisibleResources());
@@ -118,20 +118,20 @@ namespace Ixledex.Resource.Model
                 string propertyName = pi.Name;
                 if (typeof(IResourceObject).IsAssignableFrom(pi.PropertyType))
                 {
-                    var resourceObjectPrefix = resources.Where(i => i.StartsWith(propertyName + ".")).Select(i => Regex.Replace(i, "^" + Regex.Escape(propertyName + "."), string.Empty, RegexOptions.IgnoreCase)).ToHashSet();
+                    var resForProperty = resources.Where(i => i.StartsWith(propertyName + ".")).Select(i => Regex.Replace(i, "^" + Regex.Escape(propertyName + "."), string.Empty, RegexOptions.IgnoreCase)).ToHashSet();
                     var sourceObject = pi.GetValue(source);
-                    var newObject = pi.GetValue(si);
+                    var newObject = pi.GetValue(typedNewValue);
                     // If the source has no child, the new child is filtered with the child keys
                     // and then attached as it is. Otherwise the existing child is updated in
                     // place.
                     if (sourceObject == null && newObject != null)
                     {
-                        ((IResourceObject)newObject).Filter(resourceObjectPrefix);
+                        ((IResourceObject)newObject).Filter(resForProperty);
                         pi.SetValue(source, newObject);
                     }
                     else
                     {
-                        ((IResourceObject)sourceObject)?.Update(newObject, resourceObjectPrefix);
+                        ((IResourceObject)sourceObject)?.Update(newObject, resForProperty);
                     }
                     continue;
                 }
@@ -145,12 +145,12 @@ namespace Ixledex.Resource.Model
                 // mask text.
                 if (!isSecret)
                 {
-                    var val = pi.GetValue(si);
+                    var val = pi.GetValue(typedNewValue);
                     // A null incoming value leaves the current value as it is, so a field cannot
                     // be cleared through Update.
                     if (val != null)
                     {
-                        pi.SetValue(source, pi.GetValue(si));
+                        pi.SetValue(source, val);
                     }
                 }
             }

@@ -45,12 +45,12 @@ namespace Ixledex.Resource.Model
             if (authorizedResources == null) throw new ArgumentNullException(nameof(authorizedResources));
             // The list is copied before Clear so the authorized items can be added back. With an
             // empty set, the list stays empty.
-            List<T> temp = new List<T>(this);
+            List<T> previousItems = new List<T>(this);
             this.Clear();
             if (!authorizedResources.Any()) return;
             // Authorized keys here are bare enum member names, with the parent prefix already
             // removed by the caller.
-            base.AddRange(temp.Where(i => authorizedResources.Contains(ResourceTypeSelector(i))));
+            base.AddRange(previousItems.Where(i => authorizedResources.Contains(ResourceTypeSelector(i))));
         }
 
         /// <summary>
@@ -62,12 +62,12 @@ namespace Ixledex.Resource.Model
             if (authorizedResources == null) throw new ArgumentNullException(nameof(authorizedResources));
             // The type must be exactly this list type. Any other IList<T> is rejected even if its
             // items match.
-            var si = newValue as EnumResourceList<T, TEnum>;
-            if (si == null) throw new ArgumentException(string.Format("Invalid type excepted: {0} current: {1}", typeof(EnumResourceList<T, TEnum>), newValue.GetType()));
-            ((IResourceObject)si).Filter(authorizedResources);
+            var newItems = newValue as EnumResourceList<T, TEnum>;
+            if (newItems == null) throw new ArgumentException(string.Format("Invalid type excepted: {0} current: {1}", typeof(EnumResourceList<T, TEnum>), newValue.GetType()));
+            ((IResourceObject)newItems).Filter(authorizedResources);
             foreach (var item in this.Where(i => authorizedResources.Contains(ResourceTypeSelector(i))).ToList())
                 base.Remove(item);
-            base.AddRange(si);
+            base.AddRange(newItems);
         }
 
         public void ChangeItem(T item)

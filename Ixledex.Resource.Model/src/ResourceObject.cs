@@ -28,12 +28,12 @@ namespace Ixledex.Resource.Model
                     continue;
                 }
                 string propertyName = prop.Name;
-                var pType = prop.PropertyType;
+                var propertyType = prop.PropertyType;
                 // A property can match both checks, because IEnumResourceList extends
                 // IResourceObject. The enum list check runs first so that a list gets one key per
                 // enum member.
-                var enumResourceType = pType.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IEnumResourceList<,>));
-                var resourceObjectType = pType.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IResourceObject<>));
+                var enumResourceType = propertyType.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IEnumResourceList<,>));
+                var resourceObjectType = propertyType.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == typeof(IResourceObject<>));
                 if (enumResourceType != null)
                 {
                     var enumToUpdate = value == null ? null : prop.GetValue(value);
@@ -43,14 +43,14 @@ namespace Ixledex.Resource.Model
                     // fill the object with empty children.
                     if (value != null && updateValues != null && updateValues.Any(i => i.Key.StartsWith(enumResourceListPrefix) && i.Value != null) && enumToUpdate == null && prop.GetSetMethod() != null)
                     {
-                        enumToUpdate = Activator.CreateInstance(pType);
+                        enumToUpdate = Activator.CreateInstance(propertyType);
                         prop.SetValue(value, enumToUpdate);
                     }
                     // The static ResourceInfos is looked up on the closed generic interface, so
                     // the enum list version runs for list properties. It is then invoked with a
                     // null instance.
-                    var enumResourceInfo = enumResourceType.GetMethod(nameof(IResourceObject<object>.ResourceInfos), [typeof(object), typeof(string), typeof(IDictionary<string, object>)]);
-                    var res = enumResourceInfo.Invoke(null, [enumToUpdate, enumResourceListPrefix, updateValues]);
+                    var resourceInfosMethod = enumResourceType.GetMethod(nameof(IResourceObject<object>.ResourceInfos), [typeof(object), typeof(string), typeof(IDictionary<string, object>)]);
+                    var res = resourceInfosMethod.Invoke(null, [enumToUpdate, enumResourceListPrefix, updateValues]);
                     if (res is IEnumerable<ResourceInfo> collection) result.AddRange(collection);
                 }
                 else if (resourceObjectType != null)
@@ -59,11 +59,11 @@ namespace Ixledex.Resource.Model
                     var resourceObjectPrefix = prefix + propertyName + ".";
                     if (value != null && updateValues != null && updateValues.Any(i => i.Key.StartsWith(resourceObjectPrefix) && i.Value != null) && resourceObjectToUpdate == null && prop.GetSetMethod() != null)
                     {
-                        resourceObjectToUpdate = Activator.CreateInstance(pType);
+                        resourceObjectToUpdate = Activator.CreateInstance(propertyType);
                         prop.SetValue(value, resourceObjectToUpdate);
                     }
-                    var enumResourceInfo = resourceObjectType.GetMethod(nameof(IResourceObject<object>.ResourceInfos), [typeof(object), typeof(string), typeof(IDictionary<string, object>)]);
-                    var res = enumResourceInfo.Invoke(null, [resourceObjectToUpdate, resourceObjectPrefix, updateValues]);
+                    var resourceInfosMethod = resourceObjectType.GetMethod(nameof(IResourceObject<object>.ResourceInfos), [typeof(object), typeof(string), typeof(IDictionary<string, object>)]);
+                    var res = resourceInfosMethod.Invoke(null, [resourceObjectToUpdate, resourceObjectPrefix, updateValues]);
                     if (res is IEnumerable<ResourceInfo> collection) result.AddRange(collection);
                 }
                 else
@@ -71,10 +71,10 @@ namespace Ixledex.Resource.Model
                     // This covers IResourceObject types that do not implement the generic
                     // interface. Only one level of their properties is listed, and any deeper
                     // nesting is not followed.
-                    if (typeof(IResourceObject).IsAssignableFrom(pType))
+                    if (typeof(IResourceObject).IsAssignableFrom(propertyType))
                     {
                         var resourceObjectValue = value == null ? null : prop.GetValue(value);
-                        result.AddRange(pType.GetProperties().Select(pi => ResourceInfo.Create(resourceObjectValue, $"{prefix}{propertyName}.{pi.Name}", pi, updateValues)));
+                        result.AddRange(propertyType.GetProperties().Select(pi => ResourceInfo.Create(resourceObjectValue, $"{prefix}{propertyName}.{pi.Name}", pi, updateValues)));
                     }
                     else
                     {

@@ -14,7 +14,7 @@ namespace Ixledex.Resource.Model {
         // Only a Hungarian address is held to exactly four characters, and an empty zip code is
         // left to the Required check. The class-level pattern still allows four to six digits for
         // other countries.
-        if (baseAddress.Country == "HU" && !string.IsNullOrEmpty(baseAddress.ZipCode) && baseAddress.ZipCode.Length != 4) {
+        if (baseAddress.Country == BaseAddress.HU && !string.IsNullOrEmpty(baseAddress.ZipCode) && baseAddress.ZipCode.Length != 4) {
           return new ValidationResult("Magyarországon az irányítószám 4 számjegyből áll!", new [] { nameof(BaseAddress.ZipCode) });
         }
         return ValidationResult.Success;
