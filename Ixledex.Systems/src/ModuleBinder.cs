@@ -10,7 +10,7 @@ public static class ModuleBinder
     /// </summary>
     public static void AddCacheServices(this IServiceCollection services)
     {
-        _ = services.AddSingleton(typeof(Cache<>));
-        _ = services.AddSingleton(typeof(CacheProvider<>));
+        services.AddSingleton(typeof(Cache<>));
+        services.AddSingleton(typeof(CacheProvider<>));
     }
 }

@@ -17,9 +17,9 @@ public static class StringHelper
     public static string Normalize(string input, NormalizationForm form = NormalizationForm.FormD)
     {
         var normalizedString = input.Normalize(form);
-        var stringBuilder = normalizedString.Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray();
+        var chars = normalizedString.Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray();
 
-        return new string(stringBuilder);
+        return new string(chars);
     }
 
     /// <summary>

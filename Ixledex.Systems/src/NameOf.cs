@@ -26,9 +26,9 @@ public static class NameOf<TSource>
         var propertyName = memberExpr!.ToString();
         // Drops the lambda parameter name before the first dot.
         propertyName = propertyName[(propertyName.IndexOf('.') + 1)..];
-        var concreted = Full(names);
+        var suffix = Full(names);
 
-        return string.IsNullOrEmpty(concreted) ? propertyName : $"{propertyName}.{concreted}";
+        return string.IsNullOrEmpty(suffix) ? propertyName : $"{propertyName}.{suffix}";
     }
 
     public static string? Full(params string[] names)

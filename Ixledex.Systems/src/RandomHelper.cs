@@ -12,33 +12,33 @@ public class RandomHelper
         // give different bytes on different platforms.
         var keyBytes = Encoding.Default.GetBytes(key);
         using var hmac = new HMACSHA384(keyBytes);
-        _ = hmac.ComputeHash(raw);
+        hmac.ComputeHash(raw);
 
         return Convert.ToBase64String(hmac.Hash!, Base64FormattingOptions.None);
     }
 
     public static bool IsHMACSHA384MessageValid(string key, byte[] raw, string signature)
     {
-        var newSignatrue = HMACSHA384Encode(key, raw);
+        var newSignature = HMACSHA384Encode(key, raw);
 
         // The signature must match the Base64 text exactly, including case and padding; the
         // comparison takes the same time wherever the texts differ.
-        return signature != null && CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(signature), Encoding.UTF8.GetBytes(newSignatrue));
+        return signature != null && CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(signature), Encoding.UTF8.GetBytes(newSignature));
     }
 
     public static string HMACSHA384Encode(byte[] key, byte[] raw)
     {
         using var hmac = new HMACSHA384(key);
-        _ = hmac.ComputeHash(raw);
+        hmac.ComputeHash(raw);
 
         return Convert.ToBase64String(hmac.Hash!, Base64FormattingOptions.None);
     }
 
     public static bool IsHMACSHA384MessageValid(byte[] key, byte[] raw, string signature)
     {
-        var newSignatrue = HMACSHA384Encode(key, raw);
+        var newSignature = HMACSHA384Encode(key, raw);
 
-        return signature != null && CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(signature), Encoding.UTF8.GetBytes(newSignatrue));
+        return signature != null && CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(signature), Encoding.UTF8.GetBytes(newSignature));
     }
 
     /// <summary>
