@@ -153,7 +153,7 @@ public class ExcelExtension : IDisposable
                 wsSettings.HeaderRowPosition = rPos;
             }
 
-            var headers = ws.Row(wsSettings.HeaderRowPosition).CellsUsed().Select(c => ((object)c.Value).ToString()).ToList();
+            var headers = ws.Row(wsSettings.HeaderRowPosition).CellsUsed().Select(c => c.Value.ToString()).ToList();
 
             foreach (var headerValue in headers)
             {

@@ -10,5 +10,5 @@ public class Title
     /// <summary>
     /// Number of columns this title spans when merged.
     /// </summary>
-    public int HorizontalMergeAmmount { get; set; }
+    public int HorizontalMergeAmount { get; set; }
 }

@@ -36,8 +36,8 @@ namespace Ixledex.XlsX
                 // column, whatever its merge width.
                 if (row.Count == 1)
                 {
-                    if (row[0].HorizontalMergeAmmount > 0)
-                        ws.Range(i, colIndex, i, colIndex + row[0].HorizontalMergeAmmount).Merge();
+                    if (row[0].HorizontalMergeAmount > 0)
+                        ws.Range(i, colIndex, i, colIndex + row[0].HorizontalMergeAmount).Merge();
 
                     var cell = ws.Cell(i, colIndex);
                     cell.Value = row[0].CellValue;
@@ -46,8 +46,8 @@ namespace Ixledex.XlsX
                 {
                     foreach (var cInfo in row)
                     {
-                        if (cInfo.HorizontalMergeAmmount > 0)
-                            ws.Range(i, colIndex, i, colIndex + cInfo.HorizontalMergeAmmount).Merge();
+                        if (cInfo.HorizontalMergeAmount > 0)
+                            ws.Range(i, colIndex, i, colIndex + cInfo.HorizontalMergeAmount).Merge();
 
                         var cell = ws.Cell(i, colIndex);
 
@@ -57,10 +57,10 @@ namespace Ixledex.XlsX
                         // A merge of N spans N + 1 columns, so the next title cell starts N + 1
                         // columns to the right. For example, a cell merged by 2 at column 1 covers
                         // columns 1 to 3, and the next cell starts at column 4.
-                        if (cInfo.HorizontalMergeAmmount == 0)
+                        if (cInfo.HorizontalMergeAmount == 0)
                             ++colIndex;
                         else
-                            colIndex += (cInfo.HorizontalMergeAmmount + 1);
+                            colIndex += (cInfo.HorizontalMergeAmount + 1);
                     }
                 }
                 ++i;
@@ -84,7 +84,7 @@ namespace Ixledex.XlsX
                     // style is applied after the value and hyperlink are set.
                     var cellStyle = setting.CellStyleSelector != null ? setting.CellStyleSelector(model) : setting.CellStyle;
                     if (setting.HyperLinkSelector != null)
-                        cell.Hyperlink = new XLHyperlink(setting.HyperLinkSelector((model)));
+                        cell.Hyperlink = new XLHyperlink(setting.HyperLinkSelector(model));
                     cell.ApplyStyle(cellStyle);
                     col++;
                 }
@@ -110,13 +110,13 @@ namespace Ixledex.XlsX
                     cell => GetHeaderValue(cell, wsSettings.HeaderRowPosition), (opt, val) => new { opt, val });
 
             // > Populate entity object
-            T rslt = new T();
+            T result = new T();
             // InitAction runs before the cells are copied, so any value it sets is overwritten by
             // a matched column.
-            wsSettings.InitAction?.Invoke(rslt);
+            wsSettings.InitAction?.Invoke(result);
 
             foreach (var mapping in rowCells) 
-                mapping.val.SetValue(mapping.opt, rslt);
+                mapping.val.SetValue(mapping.opt, result);
             // < Populate entity object
             
             // > Pictures
@@ -127,11 +127,11 @@ namespace Ixledex.XlsX
                 if (cols.Count > 0)
                     foreach (var id in pictures.Keys.Where(i => i.Address.RowNumber == row.RowNumber()))
                         (cols.FirstOrDefault(i => i.ColHeader?.Trim()?.ToLower() == GetHeaderValue(id, wsSettings.HeaderRowPosition)))?
-                            .SetValue(rslt, System.Drawing.Image.FromStream(pictures[id].ImageStream));
+                            .SetValue(result, System.Drawing.Image.FromStream(pictures[id].ImageStream));
             }
             // < Pictures
 
-            return rslt;
+            return result;
         }
 
         internal static void SetValue<TModel>(this IXLCell cell, IColumnSettings<TModel> setting, TModel model) where TModel : new()
