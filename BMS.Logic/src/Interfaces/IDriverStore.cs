@@ -39,7 +39,7 @@ namespace BMS.Logic.Interfaces
         /// <value>
         /// <c>true</c> if this instance is serial drive active; otherwise, <c>false</c>.
         /// </value>
-        bool IsSerialDriveActive { get; }
+        bool IsSerialDriverActive { get; }
 
         /// <summary>
         /// Gets a value indicating whether this instance is remote drive active.
@@ -47,7 +47,7 @@ namespace BMS.Logic.Interfaces
         /// <value>
         /// <c>true</c> if this instance is remote drive active; otherwise, <c>false</c>.
         /// </value>
-        bool IsRemoteDriveActive { get; }
+        bool IsRemoteDriverActive { get; }
 
         /// <summary>
         /// Occurs when [driver changed].

@@ -20,12 +20,12 @@ namespace BMS.Logic.Models
             ushort crc = 0xFFFF;
             for (int i = 0; i < (datas.Count - offset); i++)
             {
-                crc ^= (UInt16)datas[i];
+                crc ^= datas[i];
                 for (int j = 0; j < 8; ++j)
                 {
-                    int x = (crc & 1);
+                    int lowBit = crc & 1;
                     crc = (UInt16)((crc >> 1) & 0x7FFF);
-                    if (x == 1)
+                    if (lowBit == 1)
                     {
                         crc ^= 0xA001;
                     }
@@ -41,10 +41,10 @@ namespace BMS.Logic.Models
         private void AddCRC()
         {
             ushort data = CalcCRC(datas);
-            byte data1 = (byte)((data >> 8) & 0xFF);
-            byte data2 = (byte)(data & 0xFF);
-            Add(data2);
-            Add(data1);
+            byte high = (byte)((data >> 8) & 0xFF);
+            byte low = (byte)(data & 0xFF);
+            Add(low);
+            Add(high);
         }
 
         public InverterMessage()
@@ -60,15 +60,15 @@ namespace BMS.Logic.Models
         {
             Add(_adr);
             Add(_type);
-            _start.Decompose(out byte m1, out byte m2);
-            Add(m1);
-            Add(m2);
-            _registers.Decompose(out byte m3, out byte m4);
-            Add(m3);
-            Add(m4);
-            foreach (byte a in _info)
+            _start.Decompose(out byte startHigh, out byte startLow);
+            Add(startHigh);
+            Add(startLow);
+            _registers.Decompose(out byte registersHigh, out byte registersLow);
+            Add(registersHigh);
+            Add(registersLow);
+            foreach (byte item in _info)
             {
-                Add(a);
+                Add(item);
             }
             AddCRC();
         }
@@ -150,10 +150,10 @@ namespace BMS.Logic.Models
 
         public T ReadResponse<T>() where T : BatteryResponse, new()
         {
-            T bms = new T();
-            Queue<byte> data = GetINFO();
-            bms.Read(data);
-            return bms;
+            T response = new T();
+            Queue<byte> info = GetINFO();
+            response.Read(info);
+            return response;
         }
 
         public byte GetADR()
@@ -172,12 +172,12 @@ namespace BMS.Logic.Models
         /// </summary>
         public Queue<byte> GetINFO()
         {
-            Queue<byte> d = new Queue<byte>();
+            Queue<byte> info = new Queue<byte>();
             for (int i = 3; i < datas.Count - 2; i++)
             {
-                d.Enqueue(datas[i]);
+                info.Enqueue(datas[i]);
             }
-            return d;
+            return info;
         }
 
         public int GetCRC()

@@ -153,7 +153,7 @@ namespace BMS.Logic.Models
             // Adds a missing EOI so that received text without a terminator can still pass Check.
             if (datas.LastOrDefault() != EOI)
             {
-                Add(0x0d);
+                Add(EOI);
             }
         }
 
@@ -179,7 +179,7 @@ namespace BMS.Logic.Models
             Add(SOI);
 
             // VER
-            AddAsAscii("25");
+            AddAsAscii(VER.ToHexString());
 
             // ADR
             AddAsAscii(_adr.ToHexString());
@@ -402,15 +402,15 @@ namespace BMS.Logic.Models
         /// <returns></returns>
         public T ReadResponse<T>() where T : BatteryResponse, new()
         {
-            T obj = new T();
+            T response = new T();
 
             // The info bytes are handed over in order. The response type takes them off the queue
             // one at a time.
-            Queue<byte> datas = GetINFO();
+            Queue<byte> info = GetINFO();
 
-            obj.Read(datas);
+            response.Read(info);
 
-            return obj;
+            return response;
         }
 
         /// <summary>

@@ -131,10 +131,10 @@ namespace BMS.Logic.Services
         /// Writes the inverter type and _type as two big-endian ushorts to the same two registers
         /// with function 0x10.
         /// </summary>
-        public EmptyResponse WriteInverterType(BatteryInverterType inverterType, ushort _type=(ushort)1)
+        public EmptyResponse WriteInverterType(BatteryInverterType inverterType, ushort _type = 1)
         {
             return SendAndWaitForResponse<EmptyResponse>(0x01, 0x10, 0xFFF0, 0x0002,
-                BatteryWriter.AddUshort(BatteryWriter.AddUshort(BatteryWriter.Create(), (ushort)inverterType), (ushort)_type));
+                BatteryWriter.AddUshort(BatteryWriter.AddUshort(BatteryWriter.Create(), (ushort)inverterType), _type));
 
         }
     }

@@ -36,8 +36,8 @@ namespace BMS.Logic.Services
         /// Convenience overload: a null payload becomes an empty writer buffer, so commands without
         /// arguments still send a frame with an empty data part.
         /// </summary>
-        private T SendAndWaitForResponse<T>(byte _address, byte _cid1, List<byte> _data = null) where T : BatteryResponse, new()
-            => SendAndWaitForResponse<T>(new Message(_address, LithiumIronBattery, _cid1, _data ?? BatteryWriter.Create()));
+        private T SendAndWaitForResponse<T>(byte _address, byte _cid2, List<byte> _data = null) where T : BatteryResponse, new()
+            => SendAndWaitForResponse<T>(new Message(_address, LithiumIronBattery, _cid2, _data ?? BatteryWriter.Create()));
         /// <summary>
         /// Sends one framed request and returns the parsed reply; the lock serialises callers so
         /// one request's reply cannot be read by another caller on the shared link.

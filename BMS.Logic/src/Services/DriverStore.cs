@@ -32,9 +32,9 @@ namespace BMS.Logic.Services
 
         public IRemoteDriver RemoteDriver { get; }
 
-        public bool IsSerialDriveActive => this.ActiveDriver == this.SerialDriver;
+        public bool IsSerialDriverActive => this.ActiveDriver == this.SerialDriver;
 
-        public bool IsRemoteDriveActive => this.ActiveDriver == this.RemoteDriver;
+        public bool IsRemoteDriverActive => this.ActiveDriver == this.RemoteDriver;
 
         public IDriver ActiveDriver
         {
@@ -63,8 +63,7 @@ namespace BMS.Logic.Services
             this.locker.EnterWriteLock();
             try
             {
-                var ad = this.activeDriver;
-                if (ad is T driver)
+                if (this.activeDriver is T driver)
                 {
                     return driver;
                 }
@@ -95,7 +94,7 @@ namespace BMS.Logic.Services
         {
             // Closing the remote link always drops back to the serial driver, and ChangeTo closes
             // it.
-            if (this.IsRemoteDriveActive)
+            if (this.IsRemoteDriverActive)
             {
                 this.ChangeTo<ISerialDriver>();
             }

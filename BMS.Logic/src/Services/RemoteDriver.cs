@@ -72,8 +72,7 @@ namespace BMS.Logic.Services
                     {
                         try
                         {
-                            var isConnected = await this.remoteService.IsConnectedAsync(this.DeviceId);
-                            this.isOpen = isConnected;
+                            this.isOpen = await this.remoteService.IsConnectedAsync(this.DeviceId);
                         }
                         catch (Exception)
                         {
@@ -129,7 +128,7 @@ namespace BMS.Logic.Services
                 // called first, otherwise cancellationTokenSource is null.
                 using var internalCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(this.cancellationTokenSource.Token);
                 var token = internalCancellationTokenSource.Token;
-                using var mre = new ManualResetEvent(false);
+                using var sessionEnded = new ManualResetEvent(false);
                 var readingTask = Task.Run(async () =>
                 {
                     while (!token.IsCancellationRequested)
@@ -140,7 +139,7 @@ namespace BMS.Logic.Services
                         // polling.
                         if (sessionInfo.State != SessionState.NotStarted && sessionInfo.State != SessionState.InProgress)
                         {
-                            mre.Set();
+                            sessionEnded.Set();
                             return sessionInfo;
                         }
                     }
@@ -150,7 +149,7 @@ namespace BMS.Logic.Services
                 
                 // Overall deadline of 5 s, though polls are 1 s apart, so only about four polls
                 // fit in.
-                if(!mre.WaitOne(TimeSpan.FromSeconds(5)))
+                if(!sessionEnded.WaitOne(TimeSpan.FromSeconds(5)))
                 {
                     internalCancellationTokenSource.Cancel();
                     throw new TimeoutException();

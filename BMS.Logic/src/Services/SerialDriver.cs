@@ -26,7 +26,7 @@ namespace BMS.Logic.Services
 
         public int BaudRate { get; set; }
 
-        public SerialDriver(  )
+        public SerialDriver()
         {
             this.logger = ServiceLocator.GetService<ILogger<SerialDriver>>();
         }
@@ -70,7 +70,7 @@ namespace BMS.Logic.Services
                     {
                         // Polls every second and raises an event only when the open state changes.
                         await Task.Delay(TimeSpan.FromSeconds(1), token);
-                        var isOpen = ((IDriver)this).IsOpen();
+                        var isOpen = this.IsOpen();
                         if (isConnected != isOpen)
                         {
                             isConnected = isOpen;

@@ -61,9 +61,9 @@ namespace BMS.ViewModels
             });
         }
 
-        public bool IsSerialDriverActive => driverStore.IsSerialDriveActive;
+        public bool IsSerialDriverActive => driverStore.IsSerialDriverActive;
 
-        public bool IsSerialDriverActiveAndOpen => driverStore.IsSerialDriveActive && driverStore.IsOpen();
+        public bool IsSerialDriverActiveAndOpen => driverStore.IsSerialDriverActive && driverStore.IsOpen();
 
         public DelegateCommand OpenCommand { get; }
 
