@@ -18,9 +18,9 @@ namespace BMS.WPF.Resources
 
         public static double CheckBoxHeight { get; } = 35.0f;
 
-        public static double DataGrigCellHeight { get; } = 35.0f;
+        public static double DataGridCellHeight { get; } = 35.0f;
 
-        public static double DataGrigColumnHeight { get; } = 50.0f;
+        public static double DataGridColumnHeight { get; } = 50.0f;
 
         public static double CheckBoxInnerHeight { get; } = 12.0f;
 

@@ -142,16 +142,16 @@ namespace BMS.ViewModels
 
 		public override void Read(IBatteryService batteryService, byte address)
 		{
-			var r = batteryService.GetAmbientTemperature(address);
-			IsChecked = r.Control == BatteryEnableDisable.ENABLE;
+			var response = batteryService.GetAmbientTemperature(address);
+			IsChecked = response.Control == BatteryEnableDisable.ENABLE;
 			// The reply names mix Ambient and Environmental, but the pairing to high and low
 			// fields follows the order shown here.
-			SelectedHighAlarm = r.AmbientHighAlarm.Value;
-			SelectedHighProtect = r.EnvironmentalHighProtection.Value;
-			SelectedHighRelease = r.EnvironmentalHighRecovery.Value;
-			SelectedLowAlarm = r.AmbientLowAlarm.Value;
-			SelectedLowProtect = r.EnvironmentalLowProtection.Value;
-			SelectedLowRelease = r.EnvironmentalLowRecovery.Value;
+			SelectedHighAlarm = response.AmbientHighAlarm.Value;
+			SelectedHighProtect = response.EnvironmentalHighProtection.Value;
+			SelectedHighRelease = response.EnvironmentalHighRecovery.Value;
+			SelectedLowAlarm = response.AmbientLowAlarm.Value;
+			SelectedLowProtect = response.EnvironmentalLowProtection.Value;
+			SelectedLowRelease = response.EnvironmentalLowRecovery.Value;
 		}
 
 		/// <summary>

@@ -23,11 +23,11 @@ namespace BMS.ViewModels
 		/// </summary>
 		public override void Read(IBatteryService batteryService, byte address)
 		{
-			var r = batteryService.GetMOSFETHighTemperature(address);
-			IsChecked = r.Control == BatteryEnableDisable.ENABLE;
-			SelectedAlarm = r.Alarm.Value;
-			SelectedProtect = r.Protection.Value;
-			SelectedRelease = r.Recovery.Value;
+			var response = batteryService.GetMOSFETHighTemperature(address);
+			IsChecked = response.Control == BatteryEnableDisable.ENABLE;
+			SelectedAlarm = response.Alarm.Value;
+			SelectedProtect = response.Protection.Value;
+			SelectedRelease = response.Recovery.Value;
 		}
 
 		/// <summary>

@@ -260,10 +260,10 @@ namespace BMS.ViewModels
         {
             string lastName;
             string firstName;
-            if (claims.Any(c => c.Type == "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/surname"))
+            if (claims.Any(c => c.Type == System.Security.Claims.ClaimTypes.Surname))
             {
-                lastName = claims.SingleOrDefault(c => c.Type == "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/surname")?.Value;
-                firstName = claims.SingleOrDefault(c => c.Type == "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/givenname")?.Value;
+                lastName = claims.SingleOrDefault(c => c.Type == System.Security.Claims.ClaimTypes.Surname)?.Value;
+                firstName = claims.SingleOrDefault(c => c.Type == System.Security.Claims.ClaimTypes.GivenName)?.Value;
             }
             else
             {

@@ -20,17 +20,17 @@ namespace BMS.ViewModels
         internal static IParamType Create(Type type)
         {
             var nullable = false;
-            var ut = Nullable.GetUnderlyingType(type);
-            if (ut != null)
+            var underlyingType = Nullable.GetUnderlyingType(type);
+            if (underlyingType != null)
             {
                 nullable = true;
             }
             else
             {
-                ut = type;
+                underlyingType = type;
             }
 
-            return Type.GetTypeCode(ut) switch
+            return Type.GetTypeCode(underlyingType) switch
             {
                 TypeCode.Decimal => nullable ? new NullableDecimalParamType() : (IParamType)new DecimalParamType(),
                 TypeCode.Int32 => nullable ? new NullableIntParamType() : (IParamType)new IntParamType(),
