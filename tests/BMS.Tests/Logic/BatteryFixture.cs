@@ -49,7 +49,7 @@ namespace BMS.Tests.Logic
         }
 
         /// <summary>
-        /// The program's logic services joined as 004's ModuleBinder joins them.
+        /// The program's logic services joined as BMS.Logic's ModuleBinder joins them.
         /// </summary>
         public static IServiceProvider Services()
         {
