@@ -43,7 +43,7 @@ namespace Ixledex.Resource.Model
         {
             // Space-joined intervals without the day name, the same shape that FromStringFormat
             // reads.
-            return $"{string.Join(" ", Values?.OrderBy(v => v.From).Select(v => v.ToString()) ?? Enumerable.Empty<string>())}";
+            return string.Join(" ", Values?.OrderBy(v => v.From).Select(v => v.ToString()) ?? Enumerable.Empty<string>());
         }
 
         public static OpenDay FromStringFormat(Days day, string format)
@@ -138,7 +138,7 @@ namespace Ixledex.Resource.Model
 
         public override string ToString()
         {
-            var result = $"{string.Join(";", Days?.OrderBy(d => d.Day).Select(d => d.ToString()) ?? Enumerable.Empty<string>())}";
+            var result = string.Join(";", Days?.OrderBy(d => d.Day).Select(d => d.ToString()) ?? Enumerable.Empty<string>());
             result += $"except:{string.Join(";", Except?.OrderBy(d => d.ToString()).Select(d => d.ToString()) ?? Enumerable.Empty<string>())}";
             
             return result;
@@ -168,11 +168,11 @@ namespace Ixledex.Resource.Model
                 
                 // Compares integer values, so this relies on Days using the same numbering as
                 // DayOfWeek.
-                var day1 = Days.FirstOrDefault(d => (int) d.Day == (int) dayOfWeek);
-                if (day1?.Values?.Any() == true)
+                var openDay = Days.FirstOrDefault(d => (int) d.Day == (int) dayOfWeek);
+                if (openDay?.Values?.Any() == true)
                 {
                     // Parsed as TimeSpan here, unlike the string ordering in ToString.
-                    var intervals = day1.Values.OrderBy(i => TimeSpan.Parse( i.From)).ToList();
+                    var intervals = openDay.Values.OrderBy(i => TimeSpan.Parse( i.From)).ToList();
 
                     var intervalFrom = TimeSpan.Parse(intervals.First().From);
                     var intervalTo = TimeSpan.Parse(intervals.Last().To);
